@@ -7,7 +7,6 @@ using MonsterLove.StateMachine;
 using UnityEngine.EventSystems;
 using ExitGames.Client.Photon;
 
-using SimpleJSON;
 
 /// <summary>
 /// Shared base for match controllers: drag input for aiming and throwing, spin input, pin layouts

@@ -210,10 +210,12 @@ public class UILobby : UIView
 
     public void OnRankingClick()
     {
+        SingletonMonoBehaviour<UIViewManager>.Instance.PushView(typeof(UIRanking));
     }
 
     public void OnRulletClick()
     {
+        SingletonMonoBehaviour<UIViewManager>.Instance.PushView(typeof(UILobbyRoulette));
     }
 
     public void OnEventDailyClick()

@@ -1,0 +1,4 @@
+// Replacement for DOTween's LoopType.
+namespace DG.Tweening;
+
+public enum LoopType { Restart, Yoyo }

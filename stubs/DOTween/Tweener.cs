@@ -1,0 +1,6 @@
+// Replacement for DOTween's Tweener.
+namespace DG.Tweening;
+
+public class Tweener : Tween
+{
+}

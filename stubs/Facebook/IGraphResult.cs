@@ -1,0 +1,6 @@
+// Stand-in for Facebook's IGraphResult.
+namespace Facebook.Unity;
+
+public interface IGraphResult : IResult
+{
+}

@@ -1,0 +1,7 @@
+// Stand-in for Facebook's ILoginResult.
+namespace Facebook.Unity;
+
+public interface ILoginResult : IResult
+{
+    AccessToken AccessToken { get; }
+}

@@ -1,0 +1,11 @@
+// Stand-in for Facebook's IResult.
+using System.Collections.Generic;
+
+namespace Facebook.Unity;
+
+public interface IResult
+{
+    string Error { get; }
+    bool Cancelled { get; }
+    IDictionary<string, object> ResultDictionary { get; }
+}

@@ -1,0 +1,6 @@
+// Stand-in for AdMob's AdRequest.
+namespace GoogleMobileAds.Api;
+
+public class AdRequest
+{
+}

@@ -1,0 +1,6 @@
+// Stand-in for AdMob's InitializationStatus.
+namespace GoogleMobileAds.Api;
+
+public class InitializationStatus
+{
+}

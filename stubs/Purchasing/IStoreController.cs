@@ -1,0 +1,9 @@
+// Stand-in for Unity IAP's IStoreController.
+namespace UnityEngine.Purchasing;
+
+public interface IStoreController
+{
+    ProductCollection products { get; }
+    void InitiatePurchase(string productId);
+    void ConfirmPendingPurchase(Product product);
+}

@@ -1,0 +1,13 @@
+// Stand-in for Unity IAP's ProductCollection.
+using System.Collections.Generic;
+
+namespace UnityEngine.Purchasing;
+
+public class ProductCollection
+{
+    private readonly List<Product> m_Products;
+
+    internal ProductCollection(List<Product> products) => m_Products = products;
+
+    public Product WithID(string id) => m_Products.Find(p => p.definition.id == id);
+}

@@ -1,0 +1,8 @@
+// Stand-in for Unity IAP's PurchaseFailureReason.
+namespace UnityEngine.Purchasing;
+
+public enum PurchaseFailureReason
+{
+    PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid,
+    UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown
+}

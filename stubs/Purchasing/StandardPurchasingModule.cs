@@ -1,0 +1,7 @@
+// Stand-in for Unity IAP's StandardPurchasingModule.
+namespace UnityEngine.Purchasing;
+
+public class StandardPurchasingModule
+{
+    public static StandardPurchasingModule Instance() => new StandardPurchasingModule();
+}

@@ -1,0 +1,32 @@
+// Stand-in for Unity IAP's store controller: answers on the next tick.
+using System.Collections.Generic;
+
+namespace UnityEngine.Purchasing;
+
+internal class StoreController : IStoreController, IExtensionProvider
+{
+    private readonly IStoreListener m_Listener;
+    private readonly List<Product> m_Pending = new List<Product>();
+
+    public ProductCollection products { get; }
+
+    internal StoreController(IStoreListener listener, List<Product> products)
+    {
+        m_Listener = listener;
+        this.products = new ProductCollection(products);
+    }
+
+    public void InitiatePurchase(string productId)
+    {
+        Product product = products.WithID(productId);
+        GoogleMobileAds.Api.NextTick.Run(() =>
+        {
+            if (product == null) m_Listener.OnPurchaseFailed(null, PurchaseFailureReason.ProductUnavailable);
+            else if (m_Pending.Contains(product)) m_Listener.OnPurchaseFailed(product, PurchaseFailureReason.ExistingPurchasePending);
+            else if (!UnityPurchasing.s_Approved.Remove(productId)) m_Listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+            else if (m_Listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product }) == PurchaseProcessingResult.Pending) m_Pending.Add(product);
+        });
+    }
+
+    public void ConfirmPendingPurchase(Product product) => m_Pending.Remove(product);
+}

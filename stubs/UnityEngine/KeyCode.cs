@@ -1,0 +1,5 @@
+// Stand-in for UnityEngine.KeyCode (the keys used).
+namespace UnityEngine
+{
+    public enum KeyCode { None = 0, Return = 13, Escape = 27, Space = 32 }
+}

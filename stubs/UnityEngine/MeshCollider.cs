@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.MeshCollider (no meshes here: raycasts see a unit box).
+namespace UnityEngine
+{
+    public class MeshCollider : Collider
+    {
+        public bool convex { get; set; }
+    }
+}

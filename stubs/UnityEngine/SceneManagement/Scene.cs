@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine.SceneManagement.Scene: a scene by name.
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        internal Scene(string name) { this.name = name; }
+        public string name { get; }
+    }
+}

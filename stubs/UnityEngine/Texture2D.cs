@@ -1,0 +1,14 @@
+// Stand-in for UnityEngine.Texture2D: size only (a blank one is 1 x 1).
+namespace UnityEngine
+{
+    public class Texture2D : Texture
+    {
+        internal Texture2D() : this(1, 1) { }
+
+        public Texture2D(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+        }
+    }
+}
