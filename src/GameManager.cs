@@ -20,25 +20,28 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         m_GameType = gameType;
         m_Id = id;
 
-        GameObject go = new GameObject(gameType.ToString());
-        go.transform.SetParent(transform);
+        System.Type type = typeof(SingleStageController);
         switch (gameType)
         {
-            case GameType.Stage:
-                m_Game = go.AddComponent<SingleStageController>();
-                break;
             case GameType.MultiPin10:
-                m_Game = go.AddComponent<MultiPin10Controller>();
-                // MultiTurnManager sends its RPCs through this view.
-                go.AddComponent<PhotonView>();
+                type = typeof(MultiPin10Controller);
                 break;
             case GameType.Pin100:
-                m_Game = go.AddComponent<SinglePin100Controller>();
+                type = typeof(SinglePin100Controller);
                 break;
             case GameType.TwoPlayer:
-                m_Game = go.AddComponent<TwoPlayerController>();
+                type = typeof(TwoPlayerController);
                 break;
         }
+
+        GameObject go = new GameObject(type.Name);
+        go.transform.SetParent(transform);
+        if (gameType == GameType.MultiPin10)
+        {
+            // MultiTurnManager sends its RPCs through this view.
+            go.AddComponent<PhotonView>();
+        }
+        m_Game = (BaseGameController)go.AddComponent(type);
 
         m_Game.InitGame();
         m_Game.StartGame(id);

@@ -46,7 +46,7 @@ public class UIStageList : UIView
 
     /// <summary>
     /// Spends one play point, saved at once as UISingleStageResult does; with none left it says
-    /// so.
+    /// so and offers the shop.
     /// </summary>
     public void OnStageClick(int id)
     {
@@ -61,7 +61,12 @@ public class UIStageList : UIView
         }
         else
         {
-            SingletonMonoBehaviour<UIViewManager>.Instance.ShowMessageBox(UtilLocal.Get(199), UtilLocal.Get(242, UtilLocal.Get(273)), () => { });
+            // The offer to get more leads to the shop.
+            System.Action ok = () =>
+            {
+                SingletonMonoBehaviour<UIViewManager>.Instance.Bottom.SetCategory(UIBottom.Category.Shop);
+            };
+            SingletonMonoBehaviour<UIViewManager>.Instance.ShowMessageBox(UtilLocal.Get(199), UtilLocal.Get(242, UtilLocal.Get(273)), ok, () => { });
         }
     }
 }

@@ -40,7 +40,7 @@ namespace UnityEngine.UI.Extensions
         {
             m_Elapsed += deltaTime;
             float t = m_Duration > 0f ? Mathf.Clamp01(m_Elapsed / m_Duration) : 1f;
-            float eased = 1f - Mathf.Pow(1f - t, 3f);
+            float eased = 1f - (1f - t) * (1f - t) * (1f - t);
             CurrentPosition = Mathf.LerpUnclamped(m_From, m_To, eased);
             m_Scrolling = t < 1f;
         }
