@@ -81,7 +81,12 @@ public static class Program
             Console.WriteLine("no active " + target[0]);
             return;
         }
-        MethodInfo method = type.GetMethods().First(m => m.Name == target[1] && m.GetParameters().Length == words.Length - 1);
+        MethodInfo method = type.GetMethods().FirstOrDefault(m => m.Name == target[1] && m.GetParameters().Length == words.Length - 1);
+        if ( method == null )
+        {
+            Console.WriteLine("no " + words[0] + " with " + (words.Length - 1) + " arguments");
+            return;
+        }
         object[] args = method.GetParameters()
             .Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, words[i + 1]) : Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture))
             .ToArray();
