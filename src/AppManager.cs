@@ -395,8 +395,8 @@ public class AppManager : SingletonMonoBehaviour<AppManager>
         //-----------------------------------------------------------------------
 	private void LoadLocalData()
 	{
-		// Any read, decrypt or parse failure is swallowed, which leaves the fresh User from Init
-		// in place.
+		// Any read, decrypt or parse failure is swallowed and a fresh user is made, as on a
+		// first start.
 		try {
             string content = string.Empty;
 		    content = UtilFile.ReadDecrypt(GetLocalFileName());
@@ -406,6 +406,7 @@ public class AppManager : SingletonMonoBehaviour<AppManager>
             // setting up the loaded User.
             m_User.CreateBySaveData();
 		} catch (System.Exception) {
+            CreateFirstUser();
 		}
 	}
 

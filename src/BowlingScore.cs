@@ -128,22 +128,22 @@ public class BowlingScore
     {
         List<KnockDown> marks = new List<KnockDown>();
         int standing = maxPins;
+        bool fresh = true;
         for (int i = 0; i < rolls.Count; i++)
         {
-            bool fresh = standing == maxPins;
             standing -= rolls[i];
             if (standing <= 0)
             {
                 marks.Add(fresh ? KnockDown.Strike1 : KnockDown.Spare);
                 standing = maxPins;
+                fresh = true;
             }
             else
             {
+                // A rack's second roll ends it (a gutter first roll leaves it full, but not fresh).
                 marks.Add(KnockDown.Normal);
-                if (!fresh)
-                {
-                    standing = maxPins;
-                }
+                standing = fresh ? standing : maxPins;
+                fresh = !fresh;
             }
         }
         return marks;

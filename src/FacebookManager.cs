@@ -4,7 +4,7 @@ using Facebook.Unity;
 
 /// <summary>
 /// Facebook sign-in. Results go to the callback fields, which the callers set and clear; a
-/// successful login is followed by OnUserInfo with the player's name and picture url.
+/// successful login gives OnUserInfo the player's name and picture url, then OnLoginIn.
 /// </summary>
 public class FacebookManager : SingletonMonoBehaviour<FacebookManager>
 {
@@ -36,19 +36,29 @@ public class FacebookManager : SingletonMonoBehaviour<FacebookManager>
         FB.LogInWithReadPermissions(new List<string> { "public_profile" }, (result) =>
         {
             bool success = string.IsNullOrEmpty(result.Error) && result.Cancelled == false;
-            if (OnLoginIn != null)
-            {
-                OnLoginIn(success);
-            }
             if (success)
             {
-                RequestUserInfo();
+                // The name and picture come first, so the login's handlers show them.
+                RequestUserInfo(() => ReportLogin(true));
+            }
+            else
+            {
+                ReportLogin(false);
             }
         });
     }
 
     //-----------------------------------------------------------------------
-    private void RequestUserInfo()
+    private void ReportLogin(bool success)
+    {
+        if (OnLoginIn != null)
+        {
+            OnLoginIn(success);
+        }
+    }
+
+    //-----------------------------------------------------------------------
+    private void RequestUserInfo(Action done)
     {
         FB.API("me?fields=name,picture", HttpMethod.GET, (result) =>
         {
@@ -73,6 +83,7 @@ public class FacebookManager : SingletonMonoBehaviour<FacebookManager>
             {
                 OnUserInfo(success, info);
             }
+            done();
         });
     }
 }

@@ -109,7 +109,11 @@ public class UIGameRoulette : MonoBehaviour
         {
             return;
         }
-        x2Button.SetActive(false);
+        // With no ad ready the caller only says so, and the button stays for another try.
+        if (SingletonMonoBehaviour<AdMobManager>.Instance.IsRewardVideoLoaded())
+        {
+            x2Button.SetActive(false);
+        }
         m_OnX2();
     }
 }

@@ -44,10 +44,12 @@ public class UIMessageBox : UIView {
     {
         if (OnOk != null)
         {
-            OnOk();
-            // Both are cleared so that a later RemoveView call runs neither of them again.
+            System.Action ok = OnOk;
+            // Both are cleared first so that a RemoveView call, from ok itself or below, runs
+            // neither of them again.
             OnOk = null;
             OnCancel = null;
+            ok();
         }
         UIViewManager.Instance.RemoveView(this);
     }
@@ -56,9 +58,10 @@ public class UIMessageBox : UIView {
     {
         if (OnCancel != null)
         {
-            OnCancel();
+            System.Action cancel = OnCancel;
             OnOk = null;
             OnCancel = null;
+            cancel();
         }
         UIViewManager.Instance.RemoveView(this);
     }

@@ -187,7 +187,7 @@ public class UIShopCheckBox : UIView
     public void OnGoldBoxClick()
     {
         User user = SingletonMonoBehaviour<AppManager>.Instance.User;
-        if (m_ItemBox.BoxTable.priceType == PriceType.Gold)
+        if (m_ItemBox.BoxTable.priceType != PriceType.Gold)
         {
             if (user.info.Gold >= m_ItemBox.BoxTable.count)
             {
@@ -218,7 +218,7 @@ public class UIShopCheckBox : UIView
     public void OnGoldBoxByAdsClick()
     {
         User user = SingletonMonoBehaviour<AppManager>.Instance.User;
-        if (m_ItemBox.BoxTable.priceType == PriceType.Gold)
+        if (m_ItemBox.BoxTable.priceType != PriceType.Gold)
         {
             if (user.info.Gold >= m_ItemBox.BoxTable.adCount)
             {
@@ -266,7 +266,7 @@ public class UIShopCheckBox : UIView
     public void OnGoldBoxBy5AdsClick()
     {
         User user = SingletonMonoBehaviour<AppManager>.Instance.User;
-        if (m_ItemBox.BoxTable.priceType == PriceType.Gold)
+        if (m_ItemBox.BoxTable.priceType != PriceType.Gold)
         {
             if (user.info.Gold >= m_ItemBox.BoxTable.x5Count)
             {

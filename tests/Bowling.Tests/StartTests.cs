@@ -1,5 +1,8 @@
+using System;
 using System.Globalization;
 using System.IO;
+using Newtonsoft.Json;
+using UnityEngine;
 using Xunit;
 
 public class StartTests : Game
@@ -20,13 +23,17 @@ public class StartTests : Game
 
         Front<UILobby>();
         Assert.Equal("fr", User.info.Country);
+        Assert.Equal("fr", UIViewManager.Instance.Top.transform.Find("m_Flag").GetComponent<UnityEngine.UI.Image>().sprite.name);
         string save = File.ReadAllText(AppManager.Instance.GetLocalFileName());
         Assert.DoesNotContain("Gold", save);
 
         User.info.Gold = 1234;
         AppManager.Instance.SaveLocalData();
         Relaunch();
-        Assert.Equal(1234, User.info.Gold);
+        Front<UIIntro>().OnGameStartClick();
+        Wait(0.5f);
+        Front<UILobby>();
+        Assert.StartsWith("Guest | 1 | 1,234", Screen());
     }
 
     [Fact]
@@ -35,6 +42,35 @@ public class StartTests : Game
         File.WriteAllText(Path.Combine(m_SaveFolder, "zzzz_" + GameDefine.dev + ".txt"), "not a save");
         Launch();
         Assert.Equal(1, User.info.Level);
-        Front<UIIntro>();
+        Front<UIIntro>().OnGameStartClick();
+        Wait(1f);
+        Front<UISingleStagePlay>();
+        Assert.Equal(500, User.info.Gold);
+        Assert.Equal(2, User.shop.Boxes.Count);
+    }
+
+    [Fact]
+    public void ExportThenImportGivesTheSameUserWithItsTimers()
+    {
+        LaunchToLobby();
+        User.shop.GetBox(1).LockTime = DateTime.Now;
+        User.shop.GetGoldProduct(1).ResetLockTime();
+        User.eventPin100.ResetLockTime();
+        User.eventRoulette.ResetLockTime();
+        User.info.Gold = 777;
+        string data = AppManager.Instance.GetCurData();
+        string json = JsonConvert.SerializeObject(User);
+
+        User.info.Gold = 1;
+        User.shop.GetBox(1).LockTime = DateTime.MinValue;
+        AppManager.Instance.SetCurData(data);
+
+        Assert.Equal(json, JsonConvert.SerializeObject(User));
+        Assert.True(User.shop.GetBox(1).GetTimeLeft() > TimeSpan.FromMinutes(239));
+        Assert.True(User.shop.GetGoldProduct(1).GetTimeLeft() > TimeSpan.FromMinutes(59));
+        Assert.True(User.eventPin100.GetLeftTime() > TimeSpan.FromMinutes(179));
+        Assert.True(User.eventRoulette.GetLeftTime() > TimeSpan.FromMinutes(239));
+        Assert.False(User.eventDaily.IsAvailableReceive());
+        Assert.Contains("Guest | 1 | 777", Screen());
     }
 }

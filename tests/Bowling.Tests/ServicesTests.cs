@@ -1,0 +1,322 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Facebook.Unity;
+using Newtonsoft.Json.Linq;
+using GoogleMobileAds.Api;
+using Unity.Notifications.Android;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class ServicesTests : Game
+{
+    static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
+    static T Part<T>(Component view, string name) where T : Component => view.transform.Find(name).GetComponent<T>();
+    static string Notice => UIViewManager.Instance.Common.textNotice.text;
+
+    static FieldInfo Private(object owner, string name) => owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+    static T Field<T>(object owner, string name) => (T)Private(owner, name).GetValue(owner);
+    static void SetLock(object owner, DateTime time) => Private(owner, "m_LockTime").SetValue(owner, time);
+
+    void ToLobby()
+    {
+        Front<UIIntro>().OnGameStartClick();
+        Wait(1f);
+        if (FrontView is UIEventDaily daily)
+        {
+            daily.OnCancelClick();
+            Wait(0.5f);
+        }
+    }
+
+    // Plays stage 1 from the lobby to its result: strikes in frames 1 and 2 (30, the goal), two gutter balls in frame 3.
+    void PlayStage1(bool fromLobby = true)
+    {
+        if (fromLobby)
+        {
+            Front<UILobby>().OnStageClick();
+            Front<UIStageList>().OnStageClick(1);
+        }
+        Collider end = new GameObject("End").AddComponent<BoxCollider>();
+        foreach (bool strike in new[] { true, true, false, false })
+        {
+            BallController ball = null;
+            for (int i = 0; i < 200 && (ball == null || ball.GetComponent<Rigidbody>().velocity == Vector3.zero); i++)
+            {
+                Engine.SetMouse(new Vector3(540, 600, 0), true);
+                Wait(0.05f);
+                Engine.SetMouse(new Vector3(540, 900, 0), true);
+                Wait(0.05f);
+                Engine.SetMouse(new Vector3(540, 900, 0), false);
+                ball = Find<BallController>();
+            }
+            PinController[] pins = Object.FindObjectsOfType<PinController>();
+            if (strike)
+            {
+                Array.ForEach(pins, p => p.transform.rotation = Quaternion.Euler(90, 0, 0));
+            }
+            ball.SendMessage(strike ? "OnCollisionEnter" : "OnTriggerEnter", strike ? new Collision(pins[0].GetComponent<Collider>(), Vector3.forward) : end);
+            Wait(2.5f);
+        }
+        Wait(1f);
+        Front<UISingleStageResult>();
+    }
+
+    [Fact]
+    public void RouletteSpinPaysTheRowAndRestartsTheTimerAndX2PaysAgain()
+    {
+        RewardedAd.TestNoFill = true;
+        LaunchToLobby();
+        long gold = User.info.Gold;
+        Front<UILobby>().OnRulletClick();
+        Front<UILobbyRoulette>();
+        UIGameRoulette wheel = Find<UIGameRoulette>();
+        wheel.OnSpinClick();
+        Wait(3.5f);
+        long row = TableManager.Instance.GetRoulette(wheel.pickNum).Count;
+        Assert.Equal(gold + row, User.info.Gold);
+        Assert.True(User.eventRoulette.GetLeftTime().TotalMinutes > 239);
+        RewardedAd.TestNoFill = false;
+        wheel.OnX2Click();
+        Assert.Equal(UtilLocal.Get(1100), Notice);
+        Wait(0.2f);
+        wheel.OnX2Click();
+        Wait(0.5f);
+        wheel.OnX2Click();
+        Wait(0.5f);
+        Assert.Equal(gold + 2 * row, User.info.Gold);
+        Engine.PressKey(KeyCode.Escape);
+        Wait(0.2f);
+        Assert.Contains("03:59:5", Screen());
+        Relaunch();
+        Assert.Equal(gold + 2 * row, User.info.Gold);
+    }
+
+    [Fact]
+    public void RouletteTimerAllowsAdSpinsUpToTheLimitThenAFreeSpinOnceItRunsOut()
+    {
+        LaunchToLobby();
+        Front<UILobby>().OnRulletClick();
+        UIGameRoulette wheel = Find<UIGameRoulette>();
+        wheel.OnSpinClick();
+        Wait(3.5f);
+        for (int spin = 1; spin <= 2; spin++)
+        {
+            long before = User.info.Gold;
+            wheel.OnSpinClick();
+            Wait(3.5f);
+            Assert.Equal(spin, User.eventRoulette.adShowCount);
+            Assert.True(User.info.Gold > before);
+        }
+        long gold = User.info.Gold;
+        wheel.OnSpinClick();
+        Wait(3.5f);
+        Assert.Equal(UtilLocal.Get(282), Notice);
+        Assert.Equal(gold, User.info.Gold);
+
+        SetLock(User.eventRoulette, DateTime.Now.AddMinutes(-241));
+        wheel.OnSpinClick();
+        Wait(3.5f);
+        Assert.True(User.info.Gold > gold);
+        Assert.Equal(0, User.eventRoulette.adShowCount);
+        Assert.True(User.eventRoulette.GetLeftTime().TotalMinutes > 239);
+    }
+
+    [Fact]
+    public void RankingShowsTheBoardsTopTenAndMyRowAndTheRewardIsTakenOnce()
+    {
+        LaunchToLobby();
+        Front<UILobby>().OnRankingClick();
+        UIRanking ranking = Front<UIRanking>();
+        Assert.Contains("1 | Lv.42 | StrikeKing | 318 | 1:30:12", Screen());
+        Assert.Contains("6 | Lv.1 | Guest | 0", Screen());
+        Assert.Contains(UtilLocal.Get(211, 4), Screen());
+        Button reward = Part<Button>(ranking, "m_Reward");
+        Assert.True(reward.interactable);
+        ranking.OnRewardClick();
+        Field<List<Toggle>>(ranking, "m_GameTypes")[1].isOn = true;
+        Assert.Contains("HundredHero", Screen());
+        Assert.DoesNotContain("StrikeKing", Screen());
+
+        string file = Path.Combine(m_SaveFolder, "ranking.txt");
+        JArray boards = JArray.Parse(File.ReadAllText(file));
+        JArray rows = (JArray)boards[0]["rankings"];
+        for (int i = 7; i <= 12; i++)
+        {
+            rows.Add(new JObject { ["ranking"] = i, ["userName"] = "P" + i, ["playTime"] = 0 });
+        }
+        File.WriteAllText(file, boards.ToString());
+        Relaunch();
+        ToLobby();
+        Front<UILobby>().OnRankingClick();
+        Assert.Contains("P10", Screen());
+        Assert.DoesNotContain("P11", Screen());
+        Assert.Contains(UtilLocal.Get(210), Screen());
+        Assert.False(Part<Button>(Front<UIRanking>(), "m_Reward").interactable);
+    }
+
+    [Fact]
+    public void ProfileShowsStatsSlotsAndRecordsAndFacebookLoginSetsTheFlagAndName()
+    {
+        LaunchToLobby();
+        User.history.multi.win = 7;
+        User.history.multi.lose = 3;
+        UIViewManager.Instance.Top.OnProfileClick();
+        UIProfile profile = Front<UIProfile>();
+        Assert.Equal(User.inventory.GetPower().ToString(), profile.statPower.text);
+        Assert.Equal("Rookie Ball", profile.EquipSlots[0].ItemName.text);
+        Assert.False(profile.EquipSlots[1].ItemName.gameObject.activeSelf);
+        Assert.Contains("10 played, 7 won (70.0%)", Screen());
+
+        FB.TestUser = new FB.TestAccount { Name = "Ann Lee", PictureUrl = "http://pic/ann.png" };
+        profile.OnFacebookLogin();
+        Wait(0.2f);
+        Assert.True(User.pluginInfo.isFacebookLogin);
+        Assert.Equal("Ann Lee", User.info.UserName);
+        Assert.Equal("Ann Lee", profile.UserName.text);
+        Relaunch();
+        Assert.Equal("Ann Lee", User.info.UserName);
+    }
+
+    [Fact]
+    public void LevelUpRewardDefaultButtonPaysTheLevelGoldAndResultNoticesFollow()
+    {
+        LaunchToLobby();
+        User.info.Exp = 99;
+        PlayStage1();
+        Wait(7.5f);
+        Assert.Equal(2, User.info.Level);
+        long gold = User.info.Gold;
+        Front<UILevelUpReward>().OnDefaultClick();
+        Assert.Equal(gold + 100, User.info.Gold);
+        Wait(2f);
+        UIMessageBoxNotice01 notice = Front<UIMessageBoxNotice01>();
+        Assert.Contains(UtilLocal.Get(284), Screen());
+        notice.OnOKClick();
+        Wait(1f);
+        Front<UIShop>();
+    }
+
+    [Fact]
+    public void LevelUpRewardAdButtonPaysTimesTheMultiplierOnlyForAWatchedAd()
+    {
+        LaunchToLobby();
+        User.info.Exp = 99;
+        PlayStage1();
+        Wait(7.5f);
+        UILevelUpReward levelUp = Front<UILevelUpReward>();
+        long gold = User.info.Gold;
+        RewardedAd.TestSkip = true;
+        levelUp.OnAdsClick();
+        Wait(0.2f);
+        Assert.Equal(UtilLocal.Get(21), Notice);
+        Assert.Equal(gold, User.info.Gold);
+        RewardedAd.TestSkip = false;
+        Wait(0.2f);
+        Front<UILevelUpReward>().OnAdsClick();
+        Wait(0.2f);
+        Assert.Equal(gold + 300, User.info.Gold);
+        Assert.IsNotType<UILevelUpReward>(FrontView);
+    }
+
+    [Fact]
+    public void ResultNoticesShowOnceAndACancelStopsThemUntilRestart()
+    {
+        LaunchToLobby();
+        User.shop.Boxes.ForEach(b => SetLock(b, DateTime.Now));
+        PlayStage1();
+        Wait(7f);
+        Assert.Equal(UtilLocal.Get(1000), Front<UIMessageBoxNotice01>().title.text);
+        Front<UIMessageBoxNotice01>().OnCancelClick();
+        User.info.Level = 3;
+        Front<UISingleStageResult>().OnRetryClick();
+        PlayStage1(false);
+        Wait(7f);
+        Front<UISingleStageResult>();
+
+        Relaunch();
+        ToLobby();
+        PlayStage1();
+        Wait(7f);
+        Assert.Equal(UtilLocal.Get(1001), Front<UIMessageBoxNotice01>().title.text);
+        Assert.Contains(UtilLocal.Get(308), Screen());
+        Front<UIMessageBoxNotice01>().OnOKClick();
+        Wait(1f);
+        Front<UIMultiRooms>();
+        Assert.Equal(new[] { 1, 2 }, User.history.noticeMultis);
+    }
+
+    [Fact]
+    public void AchievementsAndLeaderboardNeedNetworkAndSignIn()
+    {
+        LaunchToLobby();
+        UILobby lobby = Front<UILobby>();
+        Application.internetReachability = NetworkReachability.NotReachable;
+        lobby.OnAchievementClick();
+        Assert.Equal(UtilLocal.Get(220), Notice);
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        lobby.OnLeaderboardClick();
+        Assert.Equal("GooglePlay login fail", Notice);
+        Assert.Empty(Engine.SocialLog);
+        Engine.SocialUserName = "Bo";
+        lobby.OnAchievementClick();
+        lobby.OnLeaderboardClick();
+        Assert.Equal(new[] { "achievements", "leaderboard" }, Engine.SocialLog);
+        Assert.True(User.pluginInfo.isGooglePlayLogin);
+        Assert.Equal("Bo", User.info.UserName);
+    }
+
+    [Fact]
+    public void NativeAdPanelShowsALoadedAdAndTheNormalPanelOnNoFill()
+    {
+        AdLoader.TestNativeAd = new UnifiedNativeAd("Roll Faster", "Acme", "Install", 4.5, adChoicesLogo: new Texture2D(16, 16));
+        LaunchToLobby();
+        UINativeAds ads = Find<UINativeAds>();
+        Assert.True(ads.nativeAdsRoot.activeSelf);
+        Assert.False(ads.normalRoot.activeSelf);
+        Assert.Contains("Roll Faster | Acme", Screen());
+        Assert.Equal(0.9f, ads.starRating.fillAmount, 3);
+        AdLoader.TestNativeAd = null;
+        Wait(13f);
+        Assert.True(ads.normalRoot.activeSelf);
+        Assert.False(ads.nativeAdsRoot.activeSelf);
+    }
+
+    [Fact]
+    public void ReminderIsScheduledOnPauseAndQuitPromptUnlessTurnedOffInOptions()
+    {
+        LaunchToLobby();
+        Engine.Pause(true);
+        AndroidNotification reminder = Assert.Single(AndroidNotificationCenter.Scheduled);
+        Assert.Equal(UtilLocal.Get(224), reminder.Text);
+        Assert.InRange((reminder.FireTime - DateTime.Now - User.eventDaily.GetLeftTime()).TotalMinutes, 19, 21);
+        Engine.Pause(false);
+        Assert.Empty(AndroidNotificationCenter.Scheduled);
+
+        Engine.PressKey(KeyCode.Escape);
+        Wait(0.1f);
+        Assert.Single(AndroidNotificationCenter.Scheduled);
+        Front<UIMessageBox>().OnCancelClick();
+        Assert.Empty(AndroidNotificationCenter.Scheduled);
+        Engine.PressKey(KeyCode.Escape);
+        Wait(0.1f);
+        Front<UIMessageBox>().OnOKClick();
+        Assert.True(Engine.QuitRequested);
+        Assert.Single(AndroidNotificationCenter.Scheduled);
+        Engine.Pause(false);
+
+        UIViewManager.Instance.Top.OnOptionClick();
+        UIOption option = Front<UIOption>();
+        Assert.True(option.push.isOn);
+        option.push.isOn = false;
+        option.OnCloseClick();
+        Engine.Pause(true);
+        Assert.Empty(AndroidNotificationCenter.Scheduled);
+        Relaunch();
+        Assert.False(User.option.pushEnable);
+    }
+}
