@@ -259,21 +259,29 @@ public class UIShop : UIView
             }
             else if (goldProduct.goldProductTable.priceType == PriceType.InApp)
             {
-                SingletonMonoBehaviour<InAppManager>.Instance.BuyProduct(goldProduct.goldProductTable.google_Id, (bool success, string inappId, PurchaseFailureReason reason) =>
+                // In-app gold is bought from the confirm box, as the start package is.
+                Dictionary<string, object> message = new Dictionary<string, object>();
+                message.Add("gold_id", id);
+                System.Action ok = () =>
                 {
-                    if (success)
+                    SingletonMonoBehaviour<InAppManager>.Instance.BuyProduct(goldProduct.goldProductTable.google_Id, (bool success, string inappId, PurchaseFailureReason reason) =>
                     {
-                        user.info.Gold += goldProduct.goldProductTable.minCount1;
-                        SingletonMonoBehaviour<UIViewManager>.Instance.Top.SetGold(user.info.Gold, true);
-                        if (goldProduct.goldProductTable.receiveType2 == ItemType.RemoveAds)
+                        if (success)
                         {
-                            user.history.AddOwnPackage(1);
+                            user.info.Gold += goldProduct.goldProductTable.minCount1;
+                            SingletonMonoBehaviour<UIViewManager>.Instance.Top.SetGold(user.info.Gold, true);
+                            if (goldProduct.goldProductTable.receiveType2 == ItemType.RemoveAds)
+                            {
+                                user.history.AddOwnPackage(1);
+                            }
+                            SingletonMonoBehaviour<AppManager>.Instance.SaveLocalData();
+                            ShowView();
+                            SingletonMonoBehaviour<UIViewManager>.Instance.Common.ShowTextNotice(UtilLocal.Get(22, SingletonMonoBehaviour<InAppManager>.Instance.GetTitle(goldProduct.goldProductTable.google_Id)));
                         }
-                        SingletonMonoBehaviour<AppManager>.Instance.SaveLocalData();
-                        ShowView();
-                        SingletonMonoBehaviour<UIViewManager>.Instance.Common.ShowTextNotice(UtilLocal.Get(22, SingletonMonoBehaviour<InAppManager>.Instance.GetTitle(goldProduct.goldProductTable.google_Id)));
-                    }
-                });
+                    });
+                };
+                UIShopBuyGold uiShopBuyGold = (UIShopBuyGold)SingletonMonoBehaviour<UIViewManager>.Instance.PushView(typeof(UIShopBuyGold), message);
+                uiShopBuyGold.Create(ok, null);
             }
         }
     }

@@ -151,7 +151,11 @@ public class ShopTests : Game
         UIShop shop = OpenShop();
         long gold = User.info.Gold;
         shop.OnGoldClick(2);
+        UIShopBuyGold buyGold = Front<UIShopBuyGold>();
+        Assert.Equal(("3,000", "gold_3000"), (buyGold.receive.text, buyGold.title.text));
+        buyGold.OnOkClick();
         shop.OnGoldClick(3);
+        Front<UIShopBuyGold>().OnOkClick();
         shop.OnRemoveAdsClick();
         Wait(0.2f);
         Assert.Equal(gold, User.info.Gold);
@@ -159,10 +163,12 @@ public class ShopTests : Game
 
         UnityPurchasing.TestApprove("gold_3000");
         shop.OnGoldClick(2);
+        Front<UIShopBuyGold>().OnOkClick();
         Wait(0.1f);
         Assert.Equal(gold + 3000, User.info.Gold);
         UnityPurchasing.TestApprove("gold_10000_noads");
         shop.OnGoldClick(3);
+        Front<UIShopBuyGold>().OnOkClick();
         Wait(0.1f);
         Assert.Equal(gold + 13000, User.info.Gold);
         Assert.True(User.history.IsOwnPackage(1));
