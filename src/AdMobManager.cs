@@ -44,7 +44,6 @@ public class AdMobManager : SingletonMonoBehaviour<AdMobManager>
         return m_RewardedAd != null && m_RewardedAd.CanShowAd();
     }
 
-    //-----------------------------------------------------------------------
     /// <summary>
     /// onResult runs when the ad closes: true when the reward was earned, false for a skipped ad
     /// or none loaded. The placement names the caller's button; this build sends no ad reports.
@@ -76,7 +75,6 @@ public class AdMobManager : SingletonMonoBehaviour<AdMobManager>
         LoadRewardVideo();
     }
 
-    //-----------------------------------------------------------------------
     /// <summary>
     /// callback gets (null, ad) when one loaded, or (error text, null).
     /// </summary>

@@ -7,8 +7,8 @@ using UnityEngine;
 public class CameraController : MonoBehaviour
 {
     /// <summary>
-    /// Offsets from the ball: behind and above it while following, high above the lane for the
-    /// lobby, the waiting view and the start of the preview.
+    /// The offset behind and above the ball while following (also where the preview ends), and
+    /// the position high above the lane for the lobby, the waiting view and the preview's start.
     /// </summary>
     private static readonly Vector3 FOLLOW_OFFSET = new Vector3(0f, 0.6f, -1.5f);
     private static readonly Vector3 HIGH_POSITION = new Vector3(0f, 3f, -4f);

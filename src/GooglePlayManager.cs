@@ -44,7 +44,6 @@ public class GooglePlayManager : SingletonMonoBehaviour<GooglePlayManager>
         return Social.localUser.userName;
     }
 
-    //-----------------------------------------------------------------------
     /// <summary>
     /// The service gives the player's picture as a texture, not a url, and this build has no
     /// image service to host it, so there is no url.

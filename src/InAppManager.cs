@@ -60,7 +60,6 @@ public class InAppManager : SingletonMonoBehaviour<InAppManager>, IStoreListener
         return m_Controller != null ? m_Controller.products.WithID(productId) : null;
     }
 
-    //-----------------------------------------------------------------------
     /// <summary>
     /// Hands the result to the waiting purchase's callback once.
     /// </summary>
@@ -86,7 +85,6 @@ public class InAppManager : SingletonMonoBehaviour<InAppManager>, IStoreListener
         m_Controller = null;
     }
 
-    //-----------------------------------------------------------------------
     /// <summary>
     /// The callback grants the goods and saves, so the purchase is complete on return.
     /// </summary>

@@ -80,7 +80,14 @@ public class ItemInventory
     // True when some item of that quality still lacks pieces (owned or not).
     public bool IsExistCollectItem(ItemQuality quality)
     {
-        return SingletonMonoBehaviour<TableManager>.Instance.GetItems().Exists(x =>
+        return GetCollectItems(quality).Count > 0;
+    }
+
+    //-----------------------------------------------------------------------
+    // The items of that quality that still lack pieces (owned or not).
+    public List<ItemTable> GetCollectItems(ItemQuality quality)
+    {
+        return SingletonMonoBehaviour<TableManager>.Instance.GetItems().FindAll(x =>
         {
             Item item = GetItem(x.Id);
             return x.Quality == quality && (item == null || item.Piece < x.Piece);

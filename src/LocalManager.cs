@@ -16,7 +16,6 @@ public class LocalManager : SingletonMonoBehaviour<LocalManager>
         m_Strings = JsonConvert.DeserializeObject<Dictionary<int, string>>(asset.text);
     }
 
-    //-----------------------------------------------------------------------
     /// <summary>
     /// An unknown id gives the id itself as text.
     /// </summary>

@@ -45,7 +45,6 @@ public class RankingDataManager : SingletonMonoBehaviour<RankingDataManager>
         return Application.persistentDataPath + "/ranking.txt";
     }
 
-    //-----------------------------------------------------------------------
     /// <summary>
     /// The player's row shows the profile as it is now.
     /// </summary>
@@ -72,7 +71,7 @@ public class RankingDataManager : SingletonMonoBehaviour<RankingDataManager>
     //-----------------------------------------------------------------------
     private void LoadLocalData()
     {
-        if (File.Exists(GetLocalFileName()))
+        if (UtilFile.IsExist(GetLocalFileName()))
         {
             m_Boards = JsonConvert.DeserializeObject<List<RankingBoard>>(File.ReadAllText(GetLocalFileName()));
             return;
@@ -90,6 +89,6 @@ public class RankingDataManager : SingletonMonoBehaviour<RankingDataManager>
     //-----------------------------------------------------------------------
     public void SaveLocalData()
     {
-        File.WriteAllText(GetLocalFileName(), JsonConvert.SerializeObject(m_Boards));
+        UtilFile.Write(GetLocalFileName(), JsonConvert.SerializeObject(m_Boards));
     }
 }

@@ -18,7 +18,6 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager>
         return Resources.Load<Sprite>("Flag/" + countryCode);
     }
 
-    //-----------------------------------------------------------------------
     /// <summary>
     /// Null for no name, so callers keep the lane's own material.
     /// </summary>
@@ -37,7 +36,6 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager>
         return Resources.Load<GameObject>(path);
     }
 
-    //-----------------------------------------------------------------------
     /// <summary>
     /// Copies the prefab at path under parent (may be null). The flag is Unity's
     /// instantiateInWorldSpace: true keeps the prefab's world pose, false its pose relative to parent.
@@ -52,7 +50,6 @@ public class ResourceManager : SingletonMonoBehaviour<ResourceManager>
         return Instantiate(prefab, parent, instantiateInWorldSpace);
     }
 
-    //-----------------------------------------------------------------------
     /// <summary>
     /// This build has no image download: a picture url gets a blank sprite named after it, and an
     /// empty url leaves the image as it is.

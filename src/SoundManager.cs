@@ -19,7 +19,6 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
         m_Effect = gameObject.AddComponent<AudioSource>();
     }
 
-    //-----------------------------------------------------------------------
     /// <summary>
     /// The music already playing under that name goes on without a restart.
     /// </summary>
@@ -40,7 +39,6 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
         PlayBGMRandom(names, false);
     }
 
-    //-----------------------------------------------------------------------
     /// <summary>
     /// keepCurrent leaves a track of the list playing on, so a restarted stage keeps its music.
     /// </summary>

@@ -14,7 +14,6 @@ public class UIBoxOpen : UIView
 
     private bool m_Opened = false;
 
-    //-----------------------------------------------------------------------
     /// <summary>
     /// The box opens only on the first show after a push, not when the view comes back to front.
     /// </summary>
@@ -56,7 +55,6 @@ public class UIBoxOpen : UIView
         items.text = string.Join("\n", lines);
     }
 
-    //-----------------------------------------------------------------------
     /// <summary>
     /// Picks a quality by the box's weights (normal, rare, epic, legend), then an item of it.
     /// Qualities with nothing left to collect drop out; null when nothing is left at all.
@@ -68,11 +66,7 @@ public class UIBoxOpen : UIView
         int total = 0;
         for (int q = 0; q < weights.Length; q++)
         {
-            candidates[q] = SingletonMonoBehaviour<TableManager>.Instance.GetItems().FindAll(x =>
-            {
-                Item own = inventory.GetItem(x.Id);
-                return (int)x.Quality == q && (own == null || own.Piece < x.Piece);
-            });
+            candidates[q] = inventory.GetCollectItems((ItemQuality)q);
             if (candidates[q].Count == 0)
             {
                 weights[q] = 0;

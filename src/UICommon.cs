@@ -58,7 +58,6 @@ public class UICommon : MonoBehaviour
         Show(textNotice, text);
     }
 
-    //-----------------------------------------------------------------------
     /// <summary>
     /// Strikes in a row and spares show their name, a plain roll the frame's points; the total
     /// score follows on a second line.
@@ -66,16 +65,14 @@ public class UICommon : MonoBehaviour
     public void ShowKnockDown(BowlingScore.KnockDown kind, int frameLastScore, int totalScore)
     {
         string name;
-        switch (kind)
+        if (kind == BowlingScore.KnockDown.Normal)
         {
-            case BowlingScore.KnockDown.Strike1: name = UtilLocal.Get(901); break;
-            case BowlingScore.KnockDown.Strike2: name = UtilLocal.Get(902); break;
-            case BowlingScore.KnockDown.Strike3: name = UtilLocal.Get(903); break;
-            case BowlingScore.KnockDown.Strike4: name = UtilLocal.Get(904); break;
-            case BowlingScore.KnockDown.Strike5: name = UtilLocal.Get(905); break;
-            case BowlingScore.KnockDown.Strike6: name = UtilLocal.Get(906); break;
-            case BowlingScore.KnockDown.Spare: name = UtilLocal.Get(907); break;
-            default: name = UtilLocal.Get(908, frameLastScore); break;
+            name = UtilLocal.Get(908, frameLastScore);
+        }
+        else
+        {
+            // 901..906 name Strike1..Strike6, 907 the spare.
+            name = UtilLocal.Get(kind == BowlingScore.KnockDown.Spare ? 907 : 901 + (kind - BowlingScore.KnockDown.Strike1));
         }
         Show(knockDown, name + "\n" + UtilLocal.Get(909, totalScore));
     }

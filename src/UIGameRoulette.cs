@@ -71,7 +71,6 @@ public class UIGameRoulette : MonoBehaviour
         }
     }
 
-    //-----------------------------------------------------------------------
     /// <summary>
     /// Five turns and the slot of the pick, slowing down to a stop.
     /// </summary>

@@ -54,7 +54,6 @@ public class UIOption : UIView
         push.isOn = on;
     }
 
-    //-----------------------------------------------------------------------
     /// <summary>
     /// type is an Option.SpinType value; its toggle turns on and the others off.
     /// </summary>

@@ -118,7 +118,6 @@ public class UIViewManager : SingletonMonoBehaviour<UIViewManager>
         }
     }
 
-    //-----------------------------------------------------------------------
     /// <summary>
     /// Drops every view, front first. Return callbacks are not run: nothing is returned to.
     /// </summary>
@@ -177,7 +176,6 @@ public class UIViewManager : SingletonMonoBehaviour<UIViewManager>
         m_Loading.SetActive(false);
     }
 
-    //-----------------------------------------------------------------------
     /// <summary>
     /// Two buttons when cancel is given, one otherwise.
     /// </summary>

@@ -5,7 +5,6 @@ using UnityEngine;
 /// </summary>
 public static class UtilFind
 {
-    //-----------------------------------------------------------------------
     /// <summary>
     /// The T on the first descendant named childName (depth first, inactive ones too), or null.
     /// </summary>

@@ -5,7 +5,6 @@ using System.Globalization;
 /// </summary>
 public static class UtilLocale
 {
-    //-----------------------------------------------------------------------
     /// <summary>
     /// Language and region of the current culture, e.g. "en_US" ("zh-Hans-CN" gives "zh_CN"); a
     /// culture without a region gives "en_US".

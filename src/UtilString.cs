@@ -5,7 +5,6 @@ using System.Globalization;
 /// </summary>
 public static class UtilString
 {
-    //-----------------------------------------------------------------------
     /// <summary>
     /// Digit grouping with commas, e.g. 1500000 gives "1,500,000". Callable as UtilString.GetComma(x)
     /// or x.GetComma().

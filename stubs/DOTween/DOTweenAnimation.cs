@@ -38,7 +38,6 @@ public class DOTweenAnimation : MonoBehaviour
         if (!autoPlay) m_Tween.Pause();
     }
 
-    public void DOPlay() => m_Tween.Play();
     public void DOPlayForward() => m_Tween.PlayForward();
     public void DOPlayBackwards() => m_Tween.PlayBackwards();
 

@@ -8,9 +8,6 @@ public static class DOVirtual
     public static Tweener Float(float from, float to, float duration, TweenCallback<float> onVirtualUpdate) =>
         TweenManager.To(null, duration, null, p => onVirtualUpdate(from + (to - from) * p));
 
-    public static Tween DelayedCall(float delay, TweenCallback callback, bool ignoreTimeScale = true) =>
-        TweenManager.To(null, 0, null, p => { }).SetDelay(delay).SetUpdate(ignoreTimeScale).OnComplete(callback);
-
     public static float EasedValue(float from, float to, float lifetimePercentage, Ease easeType) =>
         from + (to - from) * Evaluate(easeType, lifetimePercentage);
 

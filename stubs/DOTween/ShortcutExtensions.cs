@@ -41,7 +41,7 @@ public static class ShortcutExtensions
         return TweenManager.To(target, duration, () => from = target.fillAmount, p => target.fillAmount = from + (endValue - from) * p);
     }
 
-    public static int DOKill(this Component target, bool complete = false) => TweenManager.ForTarget(target, t => t.Kill(complete));
+    public static int DOKill(this Component target) => TweenManager.ForTarget(target, t => t.Kill());
 
     public static int DORestart(this Component target, bool includeDelay = true) => TweenManager.ForTarget(target, t => t.Restart(includeDelay));
 }

@@ -10,15 +10,12 @@ public abstract class Tween
     internal int loops = 1;
     internal LoopType loopType;
     internal Ease ease = Ease.OutQuad;
-    internal bool autoKill = true, independentUpdate, started, backwards, playing = true, killed;
+    internal bool autoKill = true, started, backwards, playing = true, killed;
     internal Action init;            // reads the start value when the tween starts
     internal Action<float> apply;    // sets the value for an eased fraction
-    internal TweenCallback onUpdate, onComplete;
 
     bool AtEnd => loops >= 0 && elapsed >= duration * loops;
 
-    public bool IsActive() => !killed;
-    public bool IsPlaying() => playing && !killed;
     public void Pause() => playing = false;
     public void Play() => playing = backwards ? elapsed > 0 : !AtEnd;
 
@@ -32,18 +29,7 @@ public abstract class Tween
         Apply();
     }
 
-    public void Kill(bool complete = false)
-    {
-        if (killed) return;
-        if (complete && loops >= 0)
-        {
-            Start();
-            elapsed = duration * loops;
-            Apply();
-            onComplete?.Invoke();
-        }
-        killed = true;
-    }
+    public void Kill() => killed = true;
 
     void Start()
     {
@@ -67,12 +53,9 @@ public abstract class Tween
         bool done = backwards ? elapsed <= 0 : AtEnd;
         if (done && !backwards) elapsed = duration * loops;
         Apply();
-        onUpdate?.Invoke();
         if (!done) return;
         playing = false;
-        if (backwards) return;
-        onComplete?.Invoke();
-        if (autoKill) killed = true;
+        if (!backwards && autoKill) killed = true;
     }
 
     void Apply()

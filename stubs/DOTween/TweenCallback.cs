@@ -1,5 +1,4 @@
-// Replacement for DOTween's callback delegates.
+// Replacement for DOTween's callback delegate.
 namespace DG.Tweening;
 
-public delegate void TweenCallback();
 public delegate void TweenCallback<in T>(T value);

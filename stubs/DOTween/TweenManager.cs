@@ -25,13 +25,13 @@ internal static class TweenManager
         return found.Count;
     }
 
-    internal static void Update(float deltaTime, float unscaledDeltaTime)
+    internal static void Update(float deltaTime)
     {
         foreach (var t in s_Tweens.ToArray())
         {
             // A destroyed target drops its tween (DOTween's safe mode).
             if (t.target is UnityEngine.Object o && o == null) t.killed = true;
-            if (!t.killed) t.Step(t.independentUpdate ? unscaledDeltaTime : deltaTime);
+            if (!t.killed) t.Step(deltaTime);
         }
         s_Tweens.RemoveAll(t => t.killed);
     }

@@ -14,7 +14,4 @@ public static class TweenSettingsExtensions
     }
 
     public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
-    public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.independentUpdate = isIndependentUpdate; return t; }
-    public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
-    public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
 }

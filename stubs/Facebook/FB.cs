@@ -25,8 +25,6 @@ public static class FB
         });
     }
 
-    public static void ActivateApp() => CheckInit();
-
     public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
     {
         CheckInit();
@@ -34,9 +32,7 @@ public static class FB
         GoogleMobileAds.Api.NextTick.Run(() =>
         {
             IsLoggedIn = user != null;
-            var result = new Result { Cancelled = user == null };
-            if (user != null) result.AccessToken = new AccessToken { UserId = user.Name };
-            callback?.Invoke(result);
+            callback?.Invoke(new Result { Cancelled = user == null });
         });
     }
 
@@ -51,7 +47,6 @@ public static class FB
             if (user == null) result.Error = "Not logged in";
             else
             {
-                result.ResultDictionary["id"] = user.Name;
                 if (query.Contains("name")) result.ResultDictionary["name"] = user.Name;
                 if (query.Contains("picture"))
                 {

@@ -1,4 +1,4 @@
 // Stand-in for Facebook's HttpMethod.
 namespace Facebook.Unity;
 
-public enum HttpMethod { GET, POST, DELETE }
+public enum HttpMethod { GET }

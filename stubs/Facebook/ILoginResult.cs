@@ -3,5 +3,4 @@ namespace Facebook.Unity;
 
 public interface ILoginResult : IResult
 {
-    AccessToken AccessToken { get; }
 }

@@ -8,5 +8,4 @@ internal class Result : ILoginResult, IGraphResult
     public string Error { get; set; }
     public bool Cancelled { get; set; }
     public IDictionary<string, object> ResultDictionary { get; } = new Dictionary<string, object>();
-    public AccessToken AccessToken { get; set; }
 }

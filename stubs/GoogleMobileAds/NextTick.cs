@@ -1,4 +1,4 @@
-// Stand-in helper for the ads, billing and Facebook stand-ins: runs their answers on the next tick.
+// Stand-in for the services' answer timing (ads, billing, Facebook): runs their answers on the next tick.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

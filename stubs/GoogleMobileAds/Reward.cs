@@ -1,8 +1,6 @@
-// Stand-in for AdMob's Reward.
+// Stand-in for AdMob's Reward (the program reads nothing of it).
 namespace GoogleMobileAds.Api;
 
 public class Reward
 {
-    public string Type { get; set; }
-    public double Amount { get; set; }
 }

@@ -35,7 +35,7 @@ public class RewardedAd
         bool skip = TestSkip;
         NextTick.Run(() =>
         {
-            if (!skip) userRewardEarnedCallback(new Reward { Type = "Reward", Amount = 1 });
+            if (!skip) userRewardEarnedCallback(new Reward());
             OnAdFullScreenContentClosed?.Invoke();
         });
     }

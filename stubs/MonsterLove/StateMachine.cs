@@ -1,4 +1,4 @@
-// Replacement for MonsterLove's StateMachine: <State>_Enter/_Update/_LateUpdate/_Exit/_Finally by name.
+// Replacement for MonsterLove's StateMachine: <State>_Enter/_Update/_Exit by name.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,7 +16,6 @@ public class StateMachine<T> where T : struct, IConvertible
     private int m_Version;      // bumped by each ChangeState; older transitions stop
 
     public T State { get; private set; }
-    public T LastState { get; private set; }
 
     public StateMachine(MonoBehaviour component)
     {
@@ -46,11 +45,6 @@ public class StateMachine<T> where T : struct, IConvertible
 
     private void Enter(int version, T newState)
     {
-        if (m_HasState)
-        {
-            Invoke("Finally");
-            LastState = State;
-        }
         State = newState;
         m_HasState = true;
         if (Invoke("Enter") is IEnumerator enter) m_Component.StartCoroutine(Guard(version, enter, true));
@@ -67,9 +61,9 @@ public class StateMachine<T> where T : struct, IConvertible
     private object Invoke(string step) =>
         m_Methods.TryGetValue(State + "_" + step, out var m) ? m.Invoke(m_Component, BindingFlags.DoNotWrapExceptions, null, null, null) : null;
 
-    // Update and LateUpdate from the runner.
-    internal void Call(string step)
+    // Update from the runner.
+    internal void Update()
     {
-        if (m_Entered && m_Component != null && m_Component.enabled) Invoke(step);
+        if (m_Entered && m_Component != null && m_Component.enabled) Invoke("Update");
     }
 }

@@ -7,29 +7,17 @@ namespace MonsterLove.StateMachine;
 
 public class StateMachineRunner : MonoBehaviour
 {
-    private readonly List<Action<string>> m_Machines = new List<Action<string>>();
+    private readonly List<Action> m_Machines = new List<Action>();
 
     public StateMachine<T> Initialize<T>(MonoBehaviour component) where T : struct, IConvertible
     {
         var fsm = new StateMachine<T>(component);
-        m_Machines.Add(fsm.Call);
-        return fsm;
-    }
-
-    public StateMachine<T> Initialize<T>(MonoBehaviour component, T startState) where T : struct, IConvertible
-    {
-        var fsm = Initialize<T>(component);
-        fsm.ChangeState(startState);
+        m_Machines.Add(fsm.Update);
         return fsm;
     }
 
     void Update()
     {
-        foreach (var m in m_Machines.ToArray()) m("Update");
-    }
-
-    void LateUpdate()
-    {
-        foreach (var m in m_Machines.ToArray()) m("LateUpdate");
+        foreach (var m in m_Machines.ToArray()) m();
     }
 }

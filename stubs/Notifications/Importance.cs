@@ -1,4 +1,4 @@
-// Stand-in for Unity's notification Importance.
+// Stand-in for Unity's notification Importance (the value used).
 namespace Unity.Notifications.Android;
 
-public enum Importance { None, Low, Default, High }
+public enum Importance { Default = 3 }

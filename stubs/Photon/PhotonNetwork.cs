@@ -66,11 +66,6 @@ namespace Photon.Pun
             {
                 return false;
             }
-            if (PhotonTestServer.RefuseConnect)
-            {
-                Raise(t => t.OnDisconnected(DisconnectCause.ExceptionOnConnect));
-                return true;
-            }
             s_Connected = true;
             Post(() =>
             {
@@ -83,7 +78,7 @@ namespace Photon.Pun
         }
 
         // Finds the room opened by PhotonTestServer.OpenRemoteRoom (taken as matching the filter), else fails next tick.
-        public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties = null, byte expectedMaxPlayers = 0)
+        public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties, byte expectedMaxPlayers)
         {
             if (!s_Connected || s_Room != null)
             {
@@ -96,55 +91,19 @@ namespace Photon.Pun
                 return true;
             }
             OpenRemoteRoom = null;
-            if (expectedCustomRoomProperties != null)
-            {
-                foreach (var pair in expectedCustomRoomProperties)
-                {
-                    room.CustomProperties[pair.Key] = pair.Value;
-                }
-            }
-            if (expectedMaxPlayers > 0)
-            {
-                room.MaxPlayers = expectedMaxPlayers;
-            }
             Join(room);
             Raise(t => t.OnJoinedRoom());
             return true;
         }
 
-        public static bool CreateRoom(string roomName, RoomOptions roomOptions = null)
+        public static bool CreateRoom(string roomName, RoomOptions roomOptions)
         {
             if (!s_Connected || s_Room != null)
             {
                 return false;
             }
-            RoomOptions options = roomOptions ?? new RoomOptions();
-            Room room = new Room(roomName ?? Guid.NewGuid().ToString());
-            room.MaxPlayers = options.MaxPlayers;
-            room.IsOpen = options.IsOpen;
-            room.IsVisible = options.IsVisible;
-            if (options.CustomRoomProperties != null)
-            {
-                foreach (var pair in options.CustomRoomProperties)
-                {
-                    room.CustomProperties[pair.Key] = pair.Value;
-                }
-            }
-            Join(room);
-            Raise(t => t.OnCreatedRoom());
+            Join(new Room());
             Raise(t => t.OnJoinedRoom());
-            return true;
-        }
-
-        // As PUN, leaving goes back to the master server (OnConnectedToMaster again).
-        public static bool LeaveRoom()
-        {
-            if (s_Room == null)
-            {
-                return false;
-            }
-            Leave();
-            Raise(t => t.OnConnectedToMaster());
             return true;
         }
 
@@ -159,7 +118,6 @@ namespace Photon.Pun
                 Leave();
             }
             s_Connected = false;
-            Raise(t => t.OnDisconnected(DisconnectCause.DisconnectByClientLogic));
         }
 
         public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group = 0)
@@ -177,10 +135,7 @@ namespace Photon.Pun
             return go;
         }
 
-        public static void Destroy(PhotonView targetView)
-        {
-            Destroy(targetView.gameObject);
-        }
+        public static void Destroy(PhotonView targetView) => Destroy(targetView.gameObject);
 
         public static void Destroy(GameObject targetGo)
         {
@@ -209,7 +164,6 @@ namespace Photon.Pun
             s_LocalPlayer.RoomReference = null;
             s_LocalPlayer.ActorNumber = -1;
             s_Room = null;
-            Raise(t => t.OnLeftRoom());
         }
 
         internal static int AllocateViewID()

@@ -9,16 +9,7 @@ namespace Photon.Pun
     public static class PhotonTestServer
     {
         public static List<SentRpc> Sent { get; } = new List<SentRpc>();
-        public static bool RefuseConnect { get; set; }
-
-        static PhotonTestServer()
-        {
-            Engine.Resetting += () =>
-            {
-                Sent.Clear();
-                RefuseConnect = false;
-            };
-        }
+        static PhotonTestServer() => Engine.Resetting += Sent.Clear;
 
         // Joins the current room (OnPlayerEnteredRoom next tick).
         public static Player AddRemotePlayer(string nickName = "Remote")
@@ -40,15 +31,13 @@ namespace Photon.Pun
             if (wasMaster)
             {
                 room.MasterClientId = PhotonNetwork.PlayerList[0].ActorNumber;
-                Player master = PhotonNetwork.MasterClient;
-                PhotonNetwork.Raise(t => t.OnMasterClientSwitched(master));
             }
         }
 
         // A room with a remote master (actor 1) that the next JoinRandomRoom finds.
         public static void OpenRemoteRoom()
         {
-            Room room = new Room("Remote room");
+            Room room = new Room();
             room.Add(new Player("Remote", false));
             PhotonNetwork.OpenRemoteRoom = room;
         }

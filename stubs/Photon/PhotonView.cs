@@ -29,15 +29,12 @@ namespace Photon.Pun
             }
         }
 
-        public Player Owner => PhotonNetwork.FindPlayer(OwnerActorNr);
-
         public bool IsMine => OwnerActorNr == 0 ? PhotonNetwork.IsMasterClient : OwnerActorNr == PhotonNetwork.LocalPlayer.ActorNumber;
 
         // Local targets run at once; targets that reach other players are recorded for tests.
         public void RPC(string methodName, RpcTarget target, params object[] parameters)
         {
-            bool local = target == RpcTarget.All || target == RpcTarget.AllBuffered || target == RpcTarget.AllViaServer
-                || (target == RpcTarget.MasterClient && PhotonNetwork.IsMasterClient);
+            bool local = target == RpcTarget.All || (target == RpcTarget.MasterClient && PhotonNetwork.IsMasterClient);
             bool remote = target != RpcTarget.MasterClient || !PhotonNetwork.IsMasterClient;
             if (remote)
             {

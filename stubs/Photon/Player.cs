@@ -1,5 +1,4 @@
 // Stand-in for Photon Realtime's Player: a client in the room with its custom properties.
-using System;
 using ExitGames.Client.Photon;
 using Photon.Pun;
 
@@ -8,8 +7,7 @@ namespace Photon.Realtime
     public class Player
     {
         public int ActorNumber { get; internal set; } = -1;
-        public string NickName { get; set; }
-        public string UserId { get; } = Guid.NewGuid().ToString();
+        public string NickName { get; }
         public bool IsLocal { get; }
         public bool IsMasterClient => RoomReference != null && RoomReference.MasterClientId == ActorNumber;
         public Hashtable CustomProperties { get; } = new Hashtable();
@@ -22,13 +20,11 @@ namespace Photon.Realtime
             IsLocal = isLocal;
         }
 
-        // Merges the values (null removes a key); in a room everyone hears OnPlayerPropertiesUpdate next tick.
+        // Merges the values (null removes a key).
         public bool SetCustomProperties(Hashtable propertiesToSet)
         {
-            Hashtable changed = new Hashtable();
             foreach (var pair in propertiesToSet)
             {
-                changed[pair.Key] = pair.Value;
                 if (pair.Value == null)
                 {
                     CustomProperties.Remove(pair.Key);
@@ -37,10 +33,6 @@ namespace Photon.Realtime
                 {
                     CustomProperties[pair.Key] = pair.Value;
                 }
-            }
-            if (RoomReference != null)
-            {
-                PhotonNetwork.Raise(t => t.OnPlayerPropertiesUpdate(this, changed));
             }
             return true;
         }

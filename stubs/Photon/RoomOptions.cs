@@ -1,4 +1,4 @@
-// Stand-in for Photon Realtime's RoomOptions (settings of a room made by CreateRoom).
+// Stand-in for Photon Realtime's RoomOptions (settings of a room made by CreateRoom; the in-process server has one room kind).
 using ExitGames.Client.Photon;
 
 namespace Photon.Realtime
@@ -6,9 +6,7 @@ namespace Photon.Realtime
     public class RoomOptions
     {
         public byte MaxPlayers;
-        public bool IsOpen = true;
-        public bool IsVisible = true;
         public Hashtable CustomRoomProperties;
-        public string[] CustomRoomPropertiesForLobby = new string[0];
+        public string[] CustomRoomPropertiesForLobby;
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for PUN's RpcTarget.
+// Stand-in for PUN's RpcTarget (the targets used).
 namespace Photon.Pun
 {
     public enum RpcTarget
@@ -6,8 +6,5 @@ namespace Photon.Pun
         All,
         Others,
         MasterClient,
-        AllBuffered,
-        OthersBuffered,
-        AllViaServer,
     }
 }

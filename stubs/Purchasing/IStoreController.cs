@@ -5,5 +5,4 @@ public interface IStoreController
 {
     ProductCollection products { get; }
     void InitiatePurchase(string productId);
-    void ConfirmPendingPurchase(Product product);
 }

@@ -1,4 +1,4 @@
 // Stand-in for Unity IAP's InitializationFailureReason.
 namespace UnityEngine.Purchasing;
 
-public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+public enum InitializationFailureReason { PurchasingUnavailable }

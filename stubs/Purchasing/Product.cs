@@ -5,7 +5,6 @@ public class Product
 {
     public ProductDefinition definition { get; }
     public ProductMetadata metadata { get; }
-    public bool availableToPurchase => true;
 
     internal Product(string id)
     {

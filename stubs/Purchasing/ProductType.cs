@@ -1,4 +1,4 @@
 // Stand-in for Unity IAP's ProductType.
 namespace UnityEngine.Purchasing;
 
-public enum ProductType { Consumable, NonConsumable, Subscription }
+public enum ProductType { Consumable, NonConsumable }

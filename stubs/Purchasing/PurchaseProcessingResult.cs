@@ -1,4 +1,4 @@
 // Stand-in for Unity IAP's PurchaseProcessingResult.
 namespace UnityEngine.Purchasing;
 
-public enum PurchaseProcessingResult { Complete, Pending }
+public enum PurchaseProcessingResult { Complete }

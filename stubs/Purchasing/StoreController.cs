@@ -6,7 +6,6 @@ namespace UnityEngine.Purchasing;
 internal class StoreController : IStoreController, IExtensionProvider
 {
     private readonly IStoreListener m_Listener;
-    private readonly List<Product> m_Pending = new List<Product>();
 
     public ProductCollection products { get; }
 
@@ -16,17 +15,15 @@ internal class StoreController : IStoreController, IExtensionProvider
         this.products = new ProductCollection(products);
     }
 
+    // Unpaid unless the test approved this product.
     public void InitiatePurchase(string productId)
     {
         Product product = products.WithID(productId);
         GoogleMobileAds.Api.NextTick.Run(() =>
         {
             if (product == null) m_Listener.OnPurchaseFailed(null, PurchaseFailureReason.ProductUnavailable);
-            else if (m_Pending.Contains(product)) m_Listener.OnPurchaseFailed(product, PurchaseFailureReason.ExistingPurchasePending);
             else if (!UnityPurchasing.s_Approved.Remove(productId)) m_Listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-            else if (m_Listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product }) == PurchaseProcessingResult.Pending) m_Pending.Add(product);
+            else m_Listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
         });
     }
-
-    public void ConfirmPendingPurchase(Product product) => m_Pending.Remove(product);
 }

@@ -15,12 +15,6 @@ namespace UnityEngine.UI
             set => m_Text = value ?? "";
         }
 
-        public int fontSize
-        {
-            get => m_FontSize;
-            set => m_FontSize = value;
-        }
-
         // About half the font size per character of the longest line.
         public float preferredWidth
         {
@@ -31,7 +25,7 @@ namespace UnityEngine.UI
                 {
                     longest = Math.Max(longest, line.Length);
                 }
-                return longest * fontSize * 0.5f;
+                return longest * m_FontSize * 0.5f;
             }
         }
 

@@ -42,7 +42,7 @@ namespace UnityEngine.UI
                     return;
                 }
                 m_IsOn = value;
-                if (m_Group != null && (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff)))
+                if (m_Group != null && (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.m_AllowSwitchOff)))
                 {
                     m_IsOn = true;
                     m_Group.NotifyToggleOn(this);

@@ -5,14 +5,8 @@ namespace UnityEngine.UI
 {
     public class ToggleGroup : MonoBehaviour
     {
-        [SerializeField] private bool m_AllowSwitchOff;
+        [SerializeField] internal bool m_AllowSwitchOff;
         private readonly List<Toggle> m_Toggles = new List<Toggle>();
-
-        public bool allowSwitchOff
-        {
-            get => m_AllowSwitchOff;
-            set => m_AllowSwitchOff = value;
-        }
 
         internal void RegisterToggle(Toggle toggle)
         {

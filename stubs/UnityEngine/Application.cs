@@ -19,11 +19,7 @@ namespace UnityEngine
 
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
-        public static void Quit()
-        {
-            Engine.QuitRequested = true;
-            Engine.Broadcast("OnApplicationQuit", false, null);
-        }
+        public static void Quit() => Engine.QuitRequested = true;
 
         public static void OpenURL(string url) => Engine.OpenedUrls.Add(url);
     }

@@ -8,8 +8,6 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public float volume { get; set; } = 1f;
-        public bool mute { get; set; }
         public bool isPlaying => m_Playing && (loop || Time.unscaledTime < m_End) || Time.unscaledTime < m_OneShotEnd;
 
         public void Play()

@@ -33,12 +33,6 @@ namespace UnityEngine
             return new Vector3(0.5f + 0.5f * local.x / (h * aspect), 0.5f + 0.5f * local.y / h, local.z);
         }
 
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 v = WorldToViewportPoint(position);
-            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-        }
-
         private Vector3 ViewportToWorldPoint(Vector3 position)
         {
             float h = position.z * TanHalfFov;

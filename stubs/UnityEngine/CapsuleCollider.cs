@@ -1,21 +1,8 @@
-// Stand-in for UnityEngine.CapsuleCollider (raycasts see its bounding box).
+// Stand-in for UnityEngine.CapsuleCollider (raycasts see the bounding box of the default capsule: radius 0.5, height 2, along y).
 namespace UnityEngine
 {
     public class CapsuleCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-        public int direction { get; set; } = 1;
-        internal override Vector3 Center => center;
-
-        internal override Vector3 Size
-        {
-            get
-            {
-                float d = 2f * radius, h = Mathf.Max(height, d);
-                return new Vector3(direction == 0 ? h : d, direction == 1 ? h : d, direction == 2 ? h : d);
-            }
-        }
+        internal override Vector3 Size => new Vector3(1f, 2f, 1f);
     }
 }

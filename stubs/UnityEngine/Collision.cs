@@ -11,8 +11,6 @@ namespace UnityEngine
 
         public Collider collider { get; }
         public Vector3 relativeVelocity { get; }
-        public GameObject gameObject => collider?.gameObject;
-        public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
+        public GameObject gameObject => collider.gameObject;
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour m_Owner;
-        internal readonly IEnumerator m_Root;
         internal bool m_Done;
         readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         object m_Wait;
@@ -17,15 +16,13 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_Owner = owner;
-            m_Root = routine;
             m_Stack.Push(routine);
         }
 
-        // Whether the yielded value lets it go on now (in the frame's coroutine pass or its end-of-frame pass).
-        internal bool Ready(bool endOfFrame)
+        // Whether the yielded value lets it go on in this frame's coroutine pass.
+        internal bool Ready()
         {
-            if (m_Wait is WaitForEndOfFrame) return endOfFrame;
-            if (endOfFrame || Time.frameCount <= m_Frame) return false;
+            if (Time.frameCount <= m_Frame) return false;
             if (m_Wait is WaitForSeconds) return Time.time >= m_Until;
             if (m_Wait is Coroutine c) return c.m_Done;
             return true;

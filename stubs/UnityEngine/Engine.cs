@@ -1,4 +1,4 @@
-// Stand-in only (no Unity counterpart): drives the engine stand-in for the start program and the tests:
+// Stand-in for the engine's own frame loop (no Unity counterpart): drives the engine stand-in for the start program and the tests:
 // frames, messages, coroutines, Invoke, destroys, input, pause and reset.
 using System;
 using System.Collections;
@@ -13,7 +13,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> s_Objects = new List<GameObject>();
         internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         internal static readonly List<(MonoBehaviour owner, string method, float at)> s_Invokes = new List<(MonoBehaviour, string, float)>();
-        static readonly List<(Object obj, float at)> s_Destroys = new List<(Object, float)>();
+        static readonly List<Object> s_Destroys = new List<Object>();
         static readonly Dictionary<(Type, string, bool), MethodInfo> s_Methods = new Dictionary<(Type, string, bool), MethodInfo>();
 
         public static event Action Resetting;
@@ -39,13 +39,13 @@ namespace UnityEngine
             var due = s_Invokes.FindAll(i => i.at <= Time.time);
             due.Sort((a, b) => a.at.CompareTo(b.at));
             foreach (var i in due) if (s_Invokes.Remove(i) && !i.owner.m_Destroyed) Send(i.owner, i.method);
-            RunCoroutines(false);
-            DG.Tweening.TweenManager.Update(Time.deltaTime, Time.unscaledDeltaTime);
+            foreach (var c in s_Coroutines.ToArray()) if (!c.m_Done && c.Ready()) c.Step();
+            s_Coroutines.RemoveAll(c => c.m_Done);
+            DG.Tweening.TweenManager.Update(Time.deltaTime);
             foreach (var m in Behaviours()) if (m.m_Started && m.isActiveAndEnabled) Send(m, "LateUpdate");
-            RunCoroutines(true);
-            var dead = s_Destroys.FindAll(d => d.at <= Time.time);
-            s_Destroys.RemoveAll(d => d.at <= Time.time);
-            foreach (var d in dead) DestroyNow(d.obj);
+            var dead = s_Destroys.ToArray();
+            s_Destroys.Clear();
+            foreach (var d in dead) DestroyNow(d);
         }
 
         // Frames at 60 per second for that long.
@@ -54,7 +54,11 @@ namespace UnityEngine
             for (int i = (int)Math.Ceiling(seconds * 60f - 0.001f); i > 0; i--) Tick();
         }
 
-        public static void Pause(bool paused) => Broadcast("OnApplicationPause", true, paused);
+        public static void Pause(bool paused)
+        {
+            foreach (var m in Behaviours())
+                if (m.m_Awoken && !m.m_Destroyed && m.m_GameObject.activeInHierarchy) Send(m, "OnApplicationPause", paused);
+        }
         public static void SetMouse(Vector3 screenPosition, bool pressed) => Input.SetMouse(screenPosition, pressed);
         public static void PressKey(KeyCode key) => Input.PressKey(key);
 
@@ -88,18 +92,6 @@ namespace UnityEngine
             foreach (var go in s_Objects)
                 foreach (var c in go.m_Components) if (c is MonoBehaviour m) all.Add(m);
             return all;
-        }
-
-        internal static void Broadcast(string message, bool withArg, object arg)
-        {
-            foreach (var m in Behaviours())
-                if (m.m_Awoken && !m.m_Destroyed && m.m_GameObject.activeInHierarchy) Call(m, message, withArg, arg);
-        }
-
-        static void RunCoroutines(bool endOfFrame)
-        {
-            foreach (var c in s_Coroutines.ToArray()) if (!c.m_Done && c.Ready(endOfFrame)) c.Step();
-            s_Coroutines.RemoveAll(c => c.m_Done);
         }
 
         internal static void StopCoroutines(MonoBehaviour m)
@@ -166,9 +158,9 @@ namespace UnityEngine
                 if (child.m_GameObject.m_Active) ActivationChanged(child.m_GameObject, on);
         }
 
-        internal static void Destroy(Object obj, float delay)
+        internal static void Destroy(Object obj)
         {
-            if (!(obj is null) && !obj.m_Destroyed) s_Destroys.Add((obj, Time.time + delay));
+            if (!(obj is null) && !obj.m_Destroyed) s_Destroys.Add(obj);
         }
 
         // OnDisable, then OnDestroy (children too), then the objects read as null.

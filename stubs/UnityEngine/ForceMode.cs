@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.ForceMode.
+// Stand-in for UnityEngine.ForceMode (the mode used).
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    public enum ForceMode { Impulse = 1 }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
         internal int m_Layer;
         internal string m_Tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
         internal GameObject(string name, bool asset)
         {
@@ -37,8 +36,7 @@ namespace UnityEngine
         // Active itself and all parents (what the component searches look at, prefab assets too).
         internal bool ActiveChain => m_Active && (transform.m_Parent is null || transform.m_Parent.m_GameObject.ActiveChain);
         public string tag { get => m_Tag; set => m_Tag = value; }
-        public int layer { get => m_Layer; set => m_Layer = value; }
-        public bool CompareTag(string tag) => m_Tag == tag;
+        public int layer => m_Layer;
 
         public void SetActive(bool value)
         {
@@ -55,9 +53,6 @@ namespace UnityEngine
         // fill: the placeholders of unset serialized fields (a prefab file fills them after its own values).
         internal Component AddComponent(Type type, bool fill)
         {
-            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (t != null && GetComponent(t) is null) AddComponent(t);
             var c = Attach((Component)Activator.CreateInstance(type, true));
             if (fill) Serialized.Fill(c);
             if (c is Behaviour b) Engine.Wake(b);
@@ -94,7 +89,6 @@ namespace UnityEngine
             return default;
         }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null);
         public void SendMessage(string methodName, object value)
         {
             foreach (var c in m_Components.ToArray())

@@ -11,14 +11,12 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; private set; }
         public static bool multiTouchEnabled { get; set; } = true;
-        public static int touchCount => 0;   // the stand-in has a mouse only
         public static Gyroscope gyro { get; } = new Gyroscope();
 
         public static bool GetMouseButton(int button) => button == 0 && s_Held;
         public static bool GetMouseButtonDown(int button) => button == 0 && s_Down;
         public static bool GetMouseButtonUp(int button) => button == 0 && s_Up;
         public static bool GetKeyDown(KeyCode key) => s_Keys.Contains(key);
-        public static bool GetKey(KeyCode key) => s_Keys.Contains(key);
 
         internal static void SetMouse(Vector3 position, bool pressed)
         {

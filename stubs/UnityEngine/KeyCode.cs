@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.KeyCode (the keys used).
+// Stand-in for UnityEngine.KeyCode (the key used).
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Return = 13, Escape = 27, Space = 32 }
+    public enum KeyCode { Escape = 27 }
 }

@@ -21,22 +21,9 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (!(routine is null)) routine.m_Done = true;
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in Engine.s_Coroutines) if (c.m_Owner == this && c.m_Root == routine) c.m_Done = true;
-        }
-
         public void StopAllCoroutines() => Engine.StopCoroutines(this);
 
         public void Invoke(string methodName, float time) => Engine.s_Invokes.Add((this, methodName, Time.time + time));
         public void CancelInvoke() => Engine.s_Invokes.RemoveAll(i => i.owner == this);
-        public void CancelInvoke(string methodName) => Engine.s_Invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-        public bool IsInvoking() => Engine.s_Invokes.Exists(i => i.owner == this);
-        public bool IsInvoking(string methodName) => Engine.s_Invokes.Exists(i => i.owner == this && i.method == methodName);
     }
 }

@@ -28,19 +28,10 @@ namespace UnityEngine
         public override int GetHashCode() => base.GetHashCode();
         public static implicit operator bool(Object o) => !(o is null) && !o.m_Destroyed;
 
-        public static Object Instantiate(Object original) => Clone(original, null, false, null);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Clone(original, parent, instantiateInWorldSpace, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, true, (position, rotation));
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, true, (position, rotation));
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays = false) where T : Object => (T)Clone(original, parent, worldPositionStays, null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, true, (position, rotation));
 
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-        public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
+        public static void Destroy(Object obj) => Engine.Destroy(obj);
         public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
@@ -71,17 +62,11 @@ namespace UnityEngine
             return found;
         }
 
-        // Copies a GameObject hierarchy (or a component's one, or an asset); references inside point at the copies.
+        // Copies a GameObject hierarchy (or a component's one); references inside point at the copies.
         static Object Clone(Object original, Transform parent, bool worldStays, (Vector3, Quaternion)? pose)
         {
             if (original is null) throw new ArgumentException("The Object you want to instantiate is null.");
-            var src = original as GameObject ?? (original as Component)?.gameObject;
-            if (src is null)
-            {
-                var asset = (Object)original.MemberwiseClone();
-                asset.m_Name = original.m_Name + "(Clone)";
-                return asset;
-            }
+            var src = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             var copy = CopyTree(src, map, parent);
             foreach (var pair in map) if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, map);

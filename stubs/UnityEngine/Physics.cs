@@ -6,28 +6,18 @@ namespace UnityEngine
 {
     public static class Physics
     {
-        public const int DefaultRaycastLayers = -5;
-
         // Hits nearest first.
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask)
         {
             var hits = new List<RaycastHit>();
-            var dir = ray.direction.normalized;
             foreach (var go in Engine.s_Objects)
             {
                 if (!go.activeInHierarchy || (layerMask & (1 << go.m_Layer)) == 0) continue;
                 foreach (var c in go.m_Components)
-                    if (c is Collider col && col.enabled && Hit(col, ray.origin, dir, out var hit) && hit.distance <= maxDistance) hits.Add(hit);
+                    if (c is Collider col && col.enabled && Hit(col, ray.origin, ray.direction, out var hit) && hit.distance <= maxDistance) hits.Add(hit);
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            var hits = RaycastAll(ray, maxDistance, layerMask);
-            hitInfo = hits.Length > 0 ? hits[0] : default;
-            return hits.Length > 0;
         }
 
         // Slab test in the collider's local space (the ray parameter is the same there); rays starting inside miss.
@@ -41,7 +31,6 @@ namespace UnityEngine
             float[] lo = { c.Center.x - c.Size.x / 2f, c.Center.y - c.Size.y / 2f, c.Center.z - c.Size.z / 2f };
             float[] hi = { c.Center.x + c.Size.x / 2f, c.Center.y + c.Size.y / 2f, c.Center.z + c.Size.z / 2f };
             float near = float.NegativeInfinity, far = float.PositiveInfinity;
-            var normal = Vector3.zero;
             for (int i = 0; i < 3; i++)
             {
                 if (Math.Abs(ds[i]) < 1e-9f)
@@ -49,21 +38,12 @@ namespace UnityEngine
                     if (os[i] < lo[i] || os[i] > hi[i]) return false;
                     continue;
                 }
-                float t1 = (lo[i] - os[i]) / ds[i], t2 = (hi[i] - os[i]) / ds[i], side = -1f;
-                if (t1 > t2)
-                {
-                    (t1, t2) = (t2, t1);
-                    side = 1f;
-                }
-                if (t1 > near)
-                {
-                    near = t1;
-                    normal = new Vector3(i == 0 ? side : 0f, i == 1 ? side : 0f, i == 2 ? side : 0f);
-                }
-                far = Math.Min(far, t2);
+                float t1 = (lo[i] - os[i]) / ds[i], t2 = (hi[i] - os[i]) / ds[i];
+                near = Math.Max(near, Math.Min(t1, t2));
+                far = Math.Min(far, Math.Max(t1, t2));
             }
             if (near < 0f || near > far) return false;
-            hit = new RaycastHit(c, origin + dir * near, (t.rotation * normal).normalized, near);
+            hit = new RaycastHit(origin + dir * near, near);
             return true;
         }
     }

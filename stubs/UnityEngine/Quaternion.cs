@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.Quaternion (Unity's conventions: left-handed, Euler order Z, X, Y).
-using System;
-
 namespace UnityEngine
 {
     public struct Quaternion
@@ -59,43 +57,6 @@ namespace UnityEngine
             }
             float s2 = Mathf.Sqrt(1f + f.z - r.x - u.y) * 2f;
             return new Quaternion((f.x + r.z) / s2, (f.y + u.z) / s2, 0.25f * s2, (r.y - u.x) / s2);
-        }
-
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                // Matrix terms of R = Ry * Rx * Rz.
-                float m12 = 2f * (y * z - w * x);
-                float m02 = 2f * (x * z + w * y);
-                float m22 = 1f - 2f * (x * x + y * y);
-                float m10 = 2f * (x * y + w * z);
-                float m11 = 1f - 2f * (x * x + z * z);
-                float cx = Mathf.Sqrt(m02 * m02 + m22 * m22);
-                float ex = Mathf.Atan2(-m12, cx);
-                float ey, ez;
-                if (cx > 1e-5f)
-                {
-                    ey = Mathf.Atan2(m02, m22);
-                    ez = Mathf.Atan2(m10, m11);
-                }
-                else
-                {
-                    // Gimbal lock: z folded into y.
-                    float m20 = 2f * (x * z - w * y);
-                    float m00 = 1f - 2f * (y * y + z * z);
-                    ey = Mathf.Atan2(-m20, m00);
-                    ez = 0f;
-                }
-                return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
-            }
-        }
-
-        // Radians to degrees in 0..360 (360 excluded).
-        private static float Degrees(float radians)
-        {
-            float d = Mathf.Repeat(radians * Mathf.Rad2Deg, 360f);
-            return d < 360f ? d : 0f;
         }
 
         public static Quaternion operator *(Quaternion l, Quaternion r) => new Quaternion(

@@ -23,10 +23,9 @@ namespace UnityEngine
         static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static Object Load(string path) => Load(path, typeof(GameObject));
 
         // A prefab is an inactive template (cached); art with no file is a blank named after the path; text is the file's text.
-        public static Object Load(string path, Type type)
+        static Object Load(string path, Type type)
         {
             bool prefab = type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
             string key = (prefab ? "" : type.FullName) + ":" + path;
@@ -39,11 +38,7 @@ namespace UnityEngine
             return prefab && type != typeof(GameObject) ? ((GameObject)asset).GetComponent(type) : asset;
         }
 
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            s_Cache.Clear();
-            return new AsyncOperation();
-        }
+        internal static void UnloadUnusedAssets() => s_Cache.Clear();
 
         static Object LoadText(string path)
         {

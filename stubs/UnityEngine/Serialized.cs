@@ -1,4 +1,4 @@
-// Stand-in helper for the engine's serialization rules: which fields Unity serializes, what Instantiate copies,
+// Stand-in for the engine's serialization rules: which fields Unity serializes, what Instantiate copies,
 // and the blank placeholders for serialized fields no scene or prefab file wired.
 using System;
 using System.Collections;
@@ -132,7 +132,6 @@ namespace UnityEngine
 
         internal static Object Asset(Type t, string name)
         {
-            if (t == typeof(Texture)) t = typeof(Texture2D);
             if (t.IsAbstract) return null;
             var a = (Object)Activator.CreateInstance(t, true);
             a.m_Name = name;

@@ -30,17 +30,12 @@ namespace UnityEngine
 
         class LocalUser : ILocalUser
         {
-            Texture2D m_Image;
-
             public bool authenticated { get; private set; }
             public string userName => authenticated ? Engine.SocialUserName : "";
-            public string id => authenticated ? "id:" + Engine.SocialUserName : "";
-            public Texture2D image => m_Image;
 
             public void Authenticate(Action<bool> callback)
             {
                 authenticated = Engine.SocialUserName != null;
-                m_Image = authenticated ? new Texture2D(96, 96) { name = Engine.SocialUserName } : null;
                 callback?.Invoke(authenticated);
             }
         }

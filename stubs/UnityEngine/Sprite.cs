@@ -1,13 +1,10 @@
-// Stand-in for UnityEngine.Sprite: a region of a texture.
+// Stand-in for UnityEngine.Sprite: a named asset (no pixels).
 namespace UnityEngine
 {
     public class Sprite : Object
     {
         internal Sprite() { }
 
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { m_Name = texture.name };
     }
 }

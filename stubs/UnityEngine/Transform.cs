@@ -1,10 +1,9 @@
 // Stand-in for UnityEngine.Transform: the hierarchy and local/world position, rotation and scale.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Vector3 m_LocalPosition;
         internal Quaternion m_LocalRotation = Quaternion.identity;
@@ -18,7 +17,6 @@ namespace UnityEngine
         public Transform root => m_Parent is null ? this : m_Parent.root;
         public int childCount => m_Children.Count;
         public Transform GetChild(int index) => m_Children[index];
-        public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
 
         public void SetParent(Transform parent) => SetParent(parent, true);
 
@@ -45,13 +43,6 @@ namespace UnityEngine
             parent?.m_Children.Add(this);
         }
 
-        public void SetAsLastSibling()
-        {
-            if (m_Parent is null) return;
-            m_Parent.m_Children.Remove(this);
-            m_Parent.m_Children.Add(this);
-        }
-
         // A descendant by name, or by a path of names ("A/B").
         public Transform Find(string n)
         {
@@ -65,9 +56,8 @@ namespace UnityEngine
         }
 
         public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
-        public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
         public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
-        public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => m_LocalRotation = Quaternion.Euler(value); }
+        public Vector3 localEulerAngles { set => m_LocalRotation = Quaternion.Euler(value); }
 
         public Vector3 position
         {
@@ -81,7 +71,6 @@ namespace UnityEngine
             set => m_LocalRotation = m_Parent is null ? value : Quaternion.Inverse(m_Parent.rotation) * value;
         }
 
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
@@ -98,10 +87,6 @@ namespace UnityEngine
             return Divide(Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition), m_LocalScale);
         }
 
-        // In the object's own axes, as Unity's default.
-        public void Translate(Vector3 translation) => position += rotation * translation;
-        public void Rotate(Vector3 eulers) => m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers);
-        public void LookAt(Transform target) => LookAt(target.position);
         public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position, Vector3.up);
 
         internal Vector3 LossyScale() => m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.LossyScale(), m_LocalScale);

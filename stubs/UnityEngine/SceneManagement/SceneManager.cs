@@ -6,28 +6,24 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        const string First = "Main";
-        static string s_Active = First;
         static string s_Pending;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-        public static Scene GetActiveScene() => new Scene(s_Active);
         public static void LoadScene(string sceneName) => s_Pending = sceneName;
 
         internal static void FinishLoad()
         {
             if (s_Pending == null) return;
-            s_Active = s_Pending;
+            var scene = new Scene(s_Pending);
             s_Pending = null;
             foreach (var go in Engine.s_Objects.ToArray())
                 if (go.transform.m_Parent is null && !go.m_DontDestroy && !go.m_Destroyed) Engine.DestroyNow(go);
-            sceneLoaded?.Invoke(new Scene(s_Active), LoadSceneMode.Single);
+            sceneLoaded?.Invoke(scene, LoadSceneMode.Single);
         }
 
         internal static void Reset()
         {
-            s_Active = First;
             s_Pending = null;
             sceneLoaded = null;
         }

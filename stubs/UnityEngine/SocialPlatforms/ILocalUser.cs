@@ -8,7 +8,5 @@ namespace UnityEngine.SocialPlatforms
         void Authenticate(Action<bool> callback);
         bool authenticated { get; }
         string userName { get; }
-        string id { get; }
-        Texture2D image { get; }
     }
 }

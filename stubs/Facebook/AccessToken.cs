@@ -1,7 +1,0 @@
-// Stand-in for Facebook's AccessToken.
-namespace Facebook.Unity;
-
-public class AccessToken
-{
-    public string UserId { get; internal set; }
-}

@@ -1,9 +1,0 @@
-// Stand-in for Photon Realtime's DisconnectCause (the values this stand-in reports).
-namespace Photon.Realtime
-{
-    public enum DisconnectCause
-    {
-        ExceptionOnConnect,
-        DisconnectByClientLogic,
-    }
-}

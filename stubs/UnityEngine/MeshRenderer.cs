@@ -1,5 +1,0 @@
-// Stand-in for UnityEngine.MeshRenderer.
-namespace UnityEngine
-{
-    public class MeshRenderer : Renderer { }
-}

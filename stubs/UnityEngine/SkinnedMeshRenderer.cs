@@ -1,5 +1,0 @@
-// Stand-in for UnityEngine.SkinnedMeshRenderer.
-namespace UnityEngine
-{
-    public class SkinnedMeshRenderer : Renderer { }
-}
