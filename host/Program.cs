@@ -19,13 +19,7 @@ public static class Program
         Application.persistentDataPath = Path.Combine(Directory.GetCurrentDirectory(), "save");
         Directory.CreateDirectory(Application.persistentDataPath);
 
-        GameObject camera = new GameObject("Main Camera");
-        camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
-        UnityEngine.Object.DontDestroyOnLoad(camera);
-        new GameObject("AppManager").AddComponent<AppManager>();
-
-        Engine.Run(1f);
+        Launch();
         Print();
         string line;
         while ( Engine.QuitRequested == false && (line = Console.ReadLine()) != null )
@@ -46,6 +40,19 @@ public static class Program
             }
             Print();
         }
+    }
+
+    /// <summary>
+    /// What the engine does when the app opens: the main camera and the AppManager, then a second of frames.
+    /// </summary>
+    public static void Launch()
+    {
+        GameObject camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        UnityEngine.Object.DontDestroyOnLoad(camera);
+        new GameObject("AppManager").AddComponent<AppManager>();
+        Engine.Run(1f);
     }
 
     //-----------------------------------------------------------------------

@@ -28,16 +28,8 @@ public abstract class Game : IDisposable
         Directory.Delete(m_SaveFolder, true);
     }
 
-    /// <summary>The start: what the engine does for a phone when the app opens.</summary>
-    protected void Launch()
-    {
-        GameObject camera = new GameObject("Main Camera");
-        camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
-        UnityEngine.Object.DontDestroyOnLoad(camera);
-        new GameObject("AppManager").AddComponent<AppManager>();
-        Engine.Run(1f);
-    }
+    /// <summary>The start, as host/ does it.</summary>
+    protected static void Launch() => Program.Launch();
 
     /// <summary>Closes the app (everything goes) and opens it again on the same save folder.</summary>
     protected void Relaunch()
@@ -71,6 +63,23 @@ public abstract class Game : IDisposable
     }
 
     protected static void Wait(float seconds) => Engine.Run(seconds);
+
+    /// <summary>Drags up the screen until the ball is shot (input opens after the frame's preview); gives the ball.</summary>
+    protected static BallController Throw()
+    {
+        BallController ball = null;
+        for (int i = 0; i < 200 && (ball == null || ball.GetComponent<Rigidbody>().velocity == Vector3.zero); i++)
+        {
+            Engine.SetMouse(new Vector3(540, 600, 0), true);
+            Wait(0.05f);
+            Engine.SetMouse(new Vector3(540, 900, 0), true);
+            Wait(0.05f);
+            Engine.SetMouse(new Vector3(540, 900, 0), false);
+            Wait(0.05f);
+            ball = UnityEngine.Object.FindObjectOfType<BallController>();
+        }
+        return ball;
+    }
 
     /// <summary>The texts that are visible now, as the start prints them.</summary>
     protected static string Screen() => string.Join(" | ", UnityEngine.Object.FindObjectsOfType<Text>()

@@ -22,15 +22,6 @@ public class MatchTests : Game
 
     static bool Sent(string method) => PhotonTestServer.Sent.Any(s => s.Method == method);
 
-    static void Throw()
-    {
-        Engine.SetMouse(new Vector3(540, 600, 0), true);
-        Wait(0.1f);
-        Engine.SetMouse(new Vector3(540, 900, 0), true);
-        Wait(0.1f);
-        Engine.SetMouse(new Vector3(540, 900, 0), false);
-    }
-
     static void Hit(int pins)
     {
         PinController[] standing = Object.FindObjectsOfType<PinController>().OrderBy(p => p.PinNumber).ToArray();

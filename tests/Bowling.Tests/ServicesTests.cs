@@ -44,16 +44,7 @@ public class ServicesTests : Game
         Collider end = new GameObject("End").AddComponent<BoxCollider>();
         foreach (bool strike in new[] { true, true, false, false })
         {
-            BallController ball = null;
-            for (int i = 0; i < 200 && (ball == null || ball.GetComponent<Rigidbody>().velocity == Vector3.zero); i++)
-            {
-                Engine.SetMouse(new Vector3(540, 600, 0), true);
-                Wait(0.05f);
-                Engine.SetMouse(new Vector3(540, 900, 0), true);
-                Wait(0.05f);
-                Engine.SetMouse(new Vector3(540, 900, 0), false);
-                ball = Find<BallController>();
-            }
+            BallController ball = Throw();
             PinController[] pins = Object.FindObjectsOfType<PinController>();
             if (strike)
             {

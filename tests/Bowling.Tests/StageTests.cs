@@ -5,21 +5,11 @@ using Xunit;
 
 public class StageTests : Game
 {
-    // Drags up until the ball is shot, knocks `pins` standing pins (contact + tipping) or rolls into the lane end, and
+    // Throws, knocks `pins` standing pins (contact + tipping) or rolls into the lane end, and
     // returns the screen just after the roll is scored.
     string Roll(int pins)
     {
-        BallController ball = null;
-        for (int i = 0; i < 200 && (ball == null || ball.GetComponent<Rigidbody>().velocity == Vector3.zero); i++)
-        {
-            Engine.SetMouse(new Vector3(540, 600, 0), true);
-            Wait(0.05f);
-            Engine.SetMouse(new Vector3(540, 900, 0), true);
-            Wait(0.05f);
-            Engine.SetMouse(new Vector3(540, 900, 0), false);
-            Wait(0.05f);
-            ball = Object.FindObjectOfType<BallController>();
-        }
+        BallController ball = Throw();
         PinController[] standing = Object.FindObjectsOfType<PinController>().OrderBy(p => p.PinNumber).ToArray();
         if (pins == 0)
         {
