@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Moves the main camera: the lobby view, the 3 s lane preview, following the ball while it is
-/// aimed and rolled, and holding still where it is told to stop.
+/// Moves the main camera: the lobby view, the 3 s lane preview, standing behind the ball while it
+/// is aimed, following it while it rolls, and holding still where it is told to stop.
 /// </summary>
 public class CameraController : MonoBehaviour
 {
@@ -25,13 +25,18 @@ public class CameraController : MonoBehaviour
     }
 
     /// <summary>
-    /// Follows the target; null leaves the camera where it is.
+    /// Stands behind the target, which is aimed from there; null leaves the camera where it is.
     /// </summary>
     public void Init(Transform target)
     {
         m_Target = target;
-        m_IsFollow = target != null;
+        m_IsFollow = false;
         m_IsLook = false;
+        if (target != null)
+        {
+            CameraTransform.position = target.position + FOLLOW_OFFSET;
+            CameraTransform.LookAt(target.position + Vector3.forward * 2f);
+        }
     }
 
     //-----------------------------------------------------------------------
@@ -53,15 +58,19 @@ public class CameraController : MonoBehaviour
     }
 
     //-----------------------------------------------------------------------
+    /// <summary>
+    /// Follows the ball once it is shot.
+    /// </summary>
     public void Shot(Transform ball)
     {
         Init(ball);
+        m_IsFollow = true;
     }
 
     //-----------------------------------------------------------------------
     public void OpponetMove(Transform opponentBall)
     {
-        Init(opponentBall);
+        Shot(opponentBall);
     }
 
     //-----------------------------------------------------------------------

@@ -36,7 +36,7 @@ namespace UnityEngine
         // Active itself and all parents (what the component searches look at, prefab assets too).
         internal bool ActiveChain => m_Active && (transform.m_Parent is null || transform.m_Parent.m_GameObject.ActiveChain);
         public string tag { get => m_Tag; set => m_Tag = value; }
-        public int layer => m_Layer;
+        public int layer { get => m_Layer; set => m_Layer = value; }
 
         public void SetActive(bool value)
         {

@@ -64,21 +64,41 @@ public abstract class Game : IDisposable
 
     protected static void Wait(float seconds) => Engine.Run(seconds);
 
-    /// <summary>Drags up the screen until the ball is shot (input opens after the frame's preview); gives the ball.</summary>
+    /// <summary>Swipes up as the start's "drag" does until the ball is shot (input opens after the frame's preview); gives the ball.</summary>
     protected static BallController Throw()
     {
         BallController ball = null;
         for (int i = 0; i < 200 && (ball == null || ball.GetComponent<Rigidbody>().velocity == Vector3.zero); i++)
         {
-            Engine.SetMouse(new Vector3(540, 600, 0), true);
-            Wait(0.05f);
-            Engine.SetMouse(new Vector3(540, 900, 0), true);
-            Wait(0.05f);
-            Engine.SetMouse(new Vector3(540, 900, 0), false);
-            Wait(0.05f);
+            Program.Drag(540, 600, 540, 900);
             ball = UnityEngine.Object.FindObjectOfType<BallController>();
         }
         return ball;
+    }
+
+    /// <summary>
+    /// The physics' part of the roll in flight, as the start's "hit" plays it; gives the screen just after the roll is
+    /// scored, then lets the roll finish.
+    /// </summary>
+    protected static string Hit(int pins)
+    {
+        BallController ball = UnityEngine.Object.FindObjectOfType<BallController>();
+        Program.Hit(pins);
+        for (int i = 0; i < 50 && ball.gameObject.activeSelf; i++)
+        {
+            Wait(0.1f);
+        }
+        Wait(0.2f);
+        string screen = Screen();
+        Wait(1.5f);
+        return screen;
+    }
+
+    /// <summary>A throw and the pins that fall.</summary>
+    protected static string Roll(int pins)
+    {
+        Throw();
+        return Hit(pins);
     }
 
     /// <summary>The texts that are visible now, as the start prints them.</summary>

@@ -22,21 +22,6 @@ public class MatchTests : Game
 
     static bool Sent(string method) => PhotonTestServer.Sent.Any(s => s.Method == method);
 
-    static void Hit(int pins)
-    {
-        PinController[] standing = Object.FindObjectsOfType<PinController>().OrderBy(p => p.PinNumber).ToArray();
-        foreach (PinController pin in standing.Take(pins))
-            pin.transform.rotation = Quaternion.Euler(90, 0, 0);
-        Object.FindObjectOfType<BallController>().SendMessage("OnCollisionEnter", new Collision(standing[0].GetComponent<Collider>(), Vector3.forward));
-        Wait(3.6f);
-    }
-
-    internal static void Roll(int pins)
-    {
-        Throw();
-        Hit(pins);
-    }
-
     void RivalRolls(int frame, params int[] rolls)
     {
         Rpc("RecvRollStart");

@@ -3,8 +3,6 @@ using Xunit;
 
 public class Pin100Tests : Game
 {
-    static void Roll(int pins) => MatchTests.Roll(pins);
-
     [Fact]
     public void PlayPays300GoldFor230AndRestartsTheTimer()
     {

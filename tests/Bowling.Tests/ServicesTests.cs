@@ -41,17 +41,9 @@ public class ServicesTests : Game
             Front<UILobby>().OnStageClick();
             Front<UIStageList>().OnStageClick(1);
         }
-        Collider end = new GameObject("End").AddComponent<BoxCollider>();
-        foreach (bool strike in new[] { true, true, false, false })
+        foreach (int pins in new[] { 10, 10, 0, 0 })
         {
-            BallController ball = Throw();
-            PinController[] pins = Object.FindObjectsOfType<PinController>();
-            if (strike)
-            {
-                Array.ForEach(pins, p => p.transform.rotation = Quaternion.Euler(90, 0, 0));
-            }
-            ball.SendMessage(strike ? "OnCollisionEnter" : "OnTriggerEnter", strike ? new Collision(pins[0].GetComponent<Collider>(), Vector3.forward) : end);
-            Wait(2.5f);
+            Roll(pins);
         }
         Wait(1f);
         Front<UISingleStageResult>();

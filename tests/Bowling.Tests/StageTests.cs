@@ -5,34 +5,6 @@ using Xunit;
 
 public class StageTests : Game
 {
-    // Throws, knocks `pins` standing pins (contact + tipping) or rolls into the lane end, and
-    // returns the screen just after the roll is scored.
-    string Roll(int pins)
-    {
-        BallController ball = Throw();
-        PinController[] standing = Object.FindObjectsOfType<PinController>().OrderBy(p => p.PinNumber).ToArray();
-        if (pins == 0)
-        {
-            ball.SendMessage("OnTriggerEnter", new GameObject("End").AddComponent<BoxCollider>());
-        }
-        else
-        {
-            ball.SendMessage("OnCollisionEnter", new Collision(standing[0].GetComponent<Collider>(), Vector3.forward));
-            foreach (PinController pin in standing.Take(pins))
-            {
-                pin.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
-            }
-        }
-        for (int i = 0; i < 50 && ball.gameObject.activeSelf; i++)
-        {
-            Wait(0.1f);
-        }
-        Wait(0.2f);
-        string screen = Screen();
-        Wait(1.5f);
-        return screen;
-    }
-
     // Waits for the result; the offer of the free box that then comes up is declined.
     void Result(float seconds = 8f)
     {
@@ -178,6 +150,18 @@ public class StageTests : Game
         Front<UISingleStagePlay>();
         Assert.Contains("Drag the ball left or right", Screen());
         Assert.Equal((int)TutorialManager.State.PlayMoveXBall, User.tutorialState);
+
+        // A finger held still after a sideways press leaves the ball where it is; a drag across ends the step.
+        Transform ball = Object.FindObjectOfType<BallController>().transform;
+        Engine.SetMouse(new Vector3(800, 500, 0), true);
+        Wait(0.1f);
+        float x = ball.position.x;
+        Wait(0.7f);
+        Assert.Equal(0.21, x, 2);
+        Assert.Equal(x, ball.position.x);
+        Engine.SetMouse(new Vector3(800, 500, 0), false);
+        Program.Drag(300, 500, 800, 500);
+        Assert.Contains("Swipe up", Screen());
 
         Engine.PressKey(KeyCode.Escape);
         Wait(0.2f);
