@@ -195,7 +195,7 @@ public class UIShop : UIView
         {
             SingletonMonoBehaviour<TutorialManager>.Instance.ChangeState(TutorialManager.State.ShopNoticeEnd);
             
-            if (itemBox.BoxTable.priceType == PriceType.Gold)
+            if (itemBox.BoxTable.priceType == PriceType.Free)
             {
                 if (itemBox.GetTimeLeft().TotalSeconds <= 0)
                 {

@@ -70,7 +70,7 @@ public class UIShopCheckBox : UIView
             {
                 cardType4.SetActive(true);
             }
-            if (m_ItemBox.BoxTable.priceType == PriceType.Gold)
+            if (m_ItemBox.BoxTable.priceType == PriceType.Free)
             {
                 adsBoxRoot.SetActive(true);
                 goldBoxRoot.SetActive(false);
@@ -126,7 +126,7 @@ public class UIShopCheckBox : UIView
     {
         if(m_ItemBox != null)
         {
-            if (m_ItemBox.BoxTable.priceType == PriceType.Gold)
+            if (m_ItemBox.BoxTable.priceType == PriceType.Free)
             {
                 TimeSpan lockTimeLeft = m_ItemBox.GetTimeLeft();
                 adsTimeLeft.text = m_ItemBox.GetTimeLeftString();
@@ -153,7 +153,7 @@ public class UIShopCheckBox : UIView
         User user = SingletonMonoBehaviour<AppManager>.Instance.User;
         if (m_ItemBox != null)
         {
-            if (m_ItemBox.BoxTable.priceType == PriceType.Gold)
+            if (m_ItemBox.BoxTable.priceType == PriceType.Free)
             {
                 // ads
                 if (SingletonMonoBehaviour<AdMobManager>.Instance.IsRewardVideoLoaded())
@@ -187,7 +187,7 @@ public class UIShopCheckBox : UIView
     public void OnGoldBoxClick()
     {
         User user = SingletonMonoBehaviour<AppManager>.Instance.User;
-        if (m_ItemBox.BoxTable.priceType != PriceType.Gold)
+        if (m_ItemBox.BoxTable.priceType == PriceType.Gold)
         {
             if (user.info.Gold >= m_ItemBox.BoxTable.count)
             {
@@ -218,7 +218,7 @@ public class UIShopCheckBox : UIView
     public void OnGoldBoxByAdsClick()
     {
         User user = SingletonMonoBehaviour<AppManager>.Instance.User;
-        if (m_ItemBox.BoxTable.priceType != PriceType.Gold)
+        if (m_ItemBox.BoxTable.priceType == PriceType.Gold)
         {
             if (user.info.Gold >= m_ItemBox.BoxTable.adCount)
             {
@@ -266,7 +266,7 @@ public class UIShopCheckBox : UIView
     public void OnGoldBoxBy5AdsClick()
     {
         User user = SingletonMonoBehaviour<AppManager>.Instance.User;
-        if (m_ItemBox.BoxTable.priceType != PriceType.Gold)
+        if (m_ItemBox.BoxTable.priceType == PriceType.Gold)
         {
             if (user.info.Gold >= m_ItemBox.BoxTable.x5Count)
             {

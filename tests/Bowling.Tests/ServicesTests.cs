@@ -178,6 +178,7 @@ public class ServicesTests : Game
         Assert.Equal(gold + 100, User.info.Gold);
         Wait(2f);
         UIMessageBoxNotice01 notice = Front<UIMessageBoxNotice01>();
+        Assert.Equal(UtilLocal.Get(1060), notice.title.text);
         Assert.Contains(UtilLocal.Get(284), Screen());
         notice.OnOKClick();
         Wait(1f);
@@ -210,7 +211,7 @@ public class ServicesTests : Game
     public void ResultNoticesShowOnceAndACancelStopsThemUntilRestart()
     {
         LaunchToLobby();
-        User.shop.Boxes.ForEach(b => SetLock(b, DateTime.Now));
+        SetLock(User.shop.GetBox(1), DateTime.Now);
         PlayStage1();
         Wait(7f);
         Assert.Equal(UtilLocal.Get(1000), Front<UIMessageBoxNotice01>().title.text);

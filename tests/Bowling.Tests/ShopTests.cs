@@ -104,6 +104,7 @@ public class ShopTests : Game
     {
         UIShop shop = OpenShop();
         User.info.Gold = 1500;
+        Assert.Equal("1,000", shop.boxes[1].goldValue.text);
         shop.OnBoxClick(2);
         UIShopCheckBox check = Front<UIShopCheckBox>();
         Assert.True(check.goldBoxRoot.activeSelf);
