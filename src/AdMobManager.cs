@@ -13,6 +13,9 @@ public class AdMobManager : SingletonMonoBehaviour<AdMobManager>
     // The notice of ShowRewardVideoError (strings.json).
     private const int NoAdTextId = 1100;
 
+    // The error a native ad request answers once the player has removed ads.
+    private const string AdsRemovedError = "ads removed";
+
     private RewardedAd m_RewardedAd = null;
     private bool m_Loading = false;
 
@@ -76,10 +79,16 @@ public class AdMobManager : SingletonMonoBehaviour<AdMobManager>
     }
 
     /// <summary>
-    /// callback gets (null, ad) when one loaded, or (error text, null).
+    /// callback gets (null, ad) when one loaded, or (error text, null); with ads removed (package
+    /// 1 owned) no ad loads.
     /// </summary>
     public void RequestNativeAd(Action<string, UnifiedNativeAd> callback)
     {
+        if (SingletonMonoBehaviour<AppManager>.Instance.User.history.IsOwnPackage(1))
+        {
+            callback(AdsRemovedError, null);
+            return;
+        }
         AdLoader loader = new AdLoader.Builder(NativeUnitId).ForUnifiedNativeAd().Build();
         loader.OnUnifiedNativeAdLoaded += (sender, args) => callback(null, args.nativeAd);
         loader.OnAdFailedToLoad += (sender, args) => callback(args.LoadAdError.GetMessage(), null);

@@ -32,6 +32,23 @@ public class TwoPlayerController : BaseGameController
 
         TableManager tableManager = SingletonMonoBehaviour<TableManager>.Instance;
         m_MultiTable = id == -1 ? tableManager.GetMultiFirst() : tableManager.GetMulti(id);
+        if (SingletonMonoBehaviour<AppManager>.Instance.User.info.Gold < m_MultiTable.fee)
+        {
+            // Too little gold for the fee: no match; the gold box offers the shop, or goes back to the lobby.
+            UIViewManager viewManager = SingletonMonoBehaviour<UIViewManager>.Instance;
+            viewManager.ShowGoldMessageBox(() =>
+            {
+                viewManager.RemoveAll();
+                viewManager.Bottom.SetCategory(UIBottom.Category.Shop);
+                SingletonMonoBehaviour<AppManager>.Instance.GotoLobby();
+            }, () =>
+            {
+                viewManager.RemoveAll();
+                viewManager.PushView(typeof(UILobby));
+                SingletonMonoBehaviour<AppManager>.Instance.GotoLobby();
+            });
+            return;
+        }
         m_MeScore.Init(TOTAL_FRAME, 10);
         m_BotScore.Init(TOTAL_FRAME, 10);
 

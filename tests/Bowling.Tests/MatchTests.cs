@@ -247,10 +247,22 @@ public class MatchTests : Game
     }
 
     [Fact]
-    public void LobbyButtonPlaysTheComputerOnTheFirstTable()
+    public void LobbyButtonPlaysTheComputerOnTheFirstTableWhenTheFeeIsThere()
     {
         LaunchToLobby();
-        long gold = User.info.Gold;
+        User.info.Gold = 50;
+        Front<UILobby>().OnTwoPlayerClick();
+        Front<UIMessageBox>().OnCancelClick();
+        Wait(1f);
+        Front<UILobby>().OnTwoPlayerClick();
+        Front<UIMessageBox>().OnOKClick();
+        Wait(1f);
+        Front<UIShop>();
+        Assert.Null(Object.FindObjectOfType<TwoPlayerController>());
+        Assert.Equal(50, User.info.Gold);
+
+        long gold = User.info.Gold = 500;
+        UIViewManager.Instance.Bottom.SetCategory(UIBottom.Category.Lobby);
         Front<UILobby>().OnTwoPlayerClick();
         Wait(3f);
         Assert.Contains("Classic Alley | 100", Screen());

@@ -268,6 +268,12 @@ public class ServicesTests : Game
         Wait(13f);
         Assert.True(ads.normalRoot.activeSelf);
         Assert.False(ads.nativeAdsRoot.activeSelf);
+
+        // Remove ads bought: a loadable ad no longer shows.
+        AdLoader.TestNativeAd = new UnifiedNativeAd("Roll Faster", "Acme", "Install", 4.5, adChoicesLogo: new Texture2D(16, 16));
+        User.history.AddOwnPackage(1);
+        Wait(13f);
+        Assert.True(ads.normalRoot.activeSelf);
     }
 
     [Fact]
