@@ -48,9 +48,12 @@ public class FacebookManager : SingletonMonoBehaviour<FacebookManager>
         });
     }
 
-    //-----------------------------------------------------------------------
+    /// <summary>
+    /// The login has ended either way: the loading panel its callers showed goes.
+    /// </summary>
     private void ReportLogin(bool success)
     {
+        SingletonMonoBehaviour<UIViewManager>.Instance.StopLoading();
         if (OnLoginIn != null)
         {
             OnLoginIn(success);

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using Facebook.Unity;
 using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
@@ -34,6 +35,25 @@ public class StartTests : Game
         Wait(0.5f);
         Front<UILobby>();
         Assert.StartsWith("Guest | 1 | 1,234", Screen());
+    }
+
+    [Fact]
+    public void AFacebookLoginHidesTheLoadingPanelWhenItEndsCancelledOrAutomatic()
+    {
+        Launch();
+        Front<UIIntro>().OnFacebookLogin();
+        Wait(0.2f);
+        Assert.False(UIViewManager.Instance.transform.Find("m_Loading").gameObject.activeSelf);
+        Assert.False(User.pluginInfo.isFacebookLogin);
+
+        User.pluginInfo.isFacebookLogin = true;
+        AppManager.Instance.SaveLocalData();
+        Engine.Reset();
+        FB.TestUser = new FB.TestAccount { Name = "Ann Lee" };
+        Launch();
+        Front<UIIntro>();
+        Assert.Equal("Ann Lee", User.info.UserName);
+        Assert.False(UIViewManager.Instance.transform.Find("m_Loading").gameObject.activeSelf);
     }
 
     [Fact]
