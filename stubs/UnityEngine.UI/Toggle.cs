@@ -12,7 +12,7 @@ namespace UnityEngine.UI
         public ToggleEvent onValueChanged = new ToggleEvent();
 
         [SerializeField] private bool m_IsOn;
-        // Set only in code (no prefab wiring), so not serialized.
+        // Set by a prefab file (as "group") or in code.
         private ToggleGroup m_Group;
 
         public ToggleGroup group

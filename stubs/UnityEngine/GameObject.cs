@@ -10,6 +10,7 @@ namespace UnityEngine
         internal bool m_Active = true;
         internal bool m_Asset;          // part of a loaded prefab (never active, no messages)
         internal bool m_DontDestroy;
+        internal bool m_Placeholder;    // made for a field no file wired (a lookup of named descendants passes it by)
         internal int m_Layer;
         internal string m_Tag = "Untagged";
 

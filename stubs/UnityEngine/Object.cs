@@ -81,7 +81,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject s, Dictionary<Object, Object> map, Transform parent)
         {
-            var d = new GameObject(s.m_Name, true) { m_Active = s.m_Active, m_Layer = s.m_Layer, m_Tag = s.m_Tag };
+            var d = new GameObject(s.m_Name, true) { m_Active = s.m_Active, m_Layer = s.m_Layer, m_Tag = s.m_Tag, m_Placeholder = s.m_Placeholder };
             var st = s.transform;
             var dt = d.transform;
             dt.m_LocalPosition = st.m_LocalPosition;

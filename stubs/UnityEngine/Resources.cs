@@ -107,12 +107,16 @@ namespace UnityEngine
             }
         }
 
-        // Engine objects: {} = placeholder child named after the field, "path" = another prefab or asset.
+        // Engine objects: {} = placeholder child named after the field, {"name": "X"} = the object X that the file
+        // declares, "path" = another prefab or asset.
         static object Value(GameObject go, string name, Type t, JToken v)
         {
             if (v.Type == JTokenType.Null) return null;
             if (typeof(Object).IsAssignableFrom(t))
-                return v.Type == JTokenType.String ? Load((string)v, t) : Serialized.Placeholder(go, name, t);
+            {
+                if (v.Type == JTokenType.String) return Load((string)v, t);
+                return v["name"] == null ? Serialized.Placeholder(go, name, t) : Serialized.Placeholder(go.transform.root.m_GameObject, (string)v["name"], t);
+            }
             var e = t.IsArray ? t.GetElementType() : Serialized.IsList(t, out var le) ? le : null;
             if (e != null && typeof(Object).IsAssignableFrom(e) && v is JArray a)
             {

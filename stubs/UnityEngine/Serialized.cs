@@ -108,7 +108,7 @@ namespace UnityEngine
             }
         }
 
-        // The direct child named after the field (made if missing) with the component, or a blank asset.
+        // The child named after the field (made if missing) with the component, or a blank asset.
         internal static Object Placeholder(GameObject go, string name, Type t)
         {
             if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)) return Asset(t, name);
@@ -119,15 +119,20 @@ namespace UnityEngine
             return tr.m_GameObject.GetComponent(t) ?? tr.m_GameObject.AddComponent(t);
         }
 
+        // A direct child, else a descendant that a file declared (nearest first; placeholders' own children are
+        // passed by); else a new direct child.
         static GameObject Child(GameObject go, string name)
         {
-            var tr = go.transform.m_Children.Find(c => c.m_GameObject.m_Name == name);
-            if (tr is null)
+            var queue = new Queue<Transform>(go.transform.m_Children);
+            while (queue.Count > 0)
             {
-                tr = new GameObject(name, go.m_Asset).transform;
-                tr.SetParentRaw(go.transform);
+                var tr = queue.Dequeue();
+                if (tr.m_GameObject.m_Name == name) return tr.m_GameObject;
+                if (!tr.m_GameObject.m_Placeholder) tr.m_Children.ForEach(queue.Enqueue);
             }
-            return tr.m_GameObject;
+            var made = new GameObject(name, go.m_Asset) { m_Placeholder = true };
+            made.transform.SetParentRaw(go.transform);
+            return made;
         }
 
         internal static Object Asset(Type t, string name)

@@ -34,6 +34,8 @@ public class EquipTests : Game
         Front<UIMessageBoxEquip03>().OnOKClick();
         Front<UIEquip>();
 
+        equip.Toggles[3].isOn = true;
+        Assert.DoesNotContain(UtilLocal.Get(1021), Screen());
         equip.Toggles[1].isOn = true;
         UIItem glove = Slot(equip.ItemParent, 1023);
         Assert.Equal("3/10", glove.CompleteCount.text);

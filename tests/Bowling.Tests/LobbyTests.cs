@@ -23,6 +23,7 @@ public class LobbyTests : Game
         Assert.False(lobby.multiLockRoot.activeSelf);
         lobby.On100PinClick();
         Assert.Contains(UtilLocal.Get(296), Screen());
+        Assert.DoesNotContain(UtilLocal.Get(15), Screen());
         Front<UIMessageBox>().OnOKClick();
         Wait(0.1f);
         Assert.Same(lobby, Front<UILobby>());

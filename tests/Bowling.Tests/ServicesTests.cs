@@ -303,6 +303,11 @@ public class ServicesTests : Game
         UIOption option = Front<UIOption>();
         Assert.True(option.push.isOn);
         option.push.isOn = false;
+        // A tap on a spin toggle flips it; the one that is on stays on.
+        option.spinTypes[1].isOn = true;
+        option.spinTypes[1].isOn = false;
+        Assert.Equal(new[] { false, true, false }, option.spinTypes.Select(t => t.isOn));
+        Assert.Equal(Option.SpinType.Gyro, User.option.spinType);
         option.OnCloseClick();
         Engine.Pause(true);
         Assert.Empty(AndroidNotificationCenter.Scheduled);
