@@ -77,7 +77,7 @@ namespace Photon.Pun
             return true;
         }
 
-        // Finds the room opened by PhotonTestServer.OpenRemoteRoom (taken as matching the filter), else fails next tick.
+        // Joins the room opened by PhotonTestServer.OpenRemoteRoom when it has every expected property, else fails next tick.
         public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties, byte expectedMaxPlayers)
         {
             if (!s_Connected || s_Room != null)
@@ -85,7 +85,7 @@ namespace Photon.Pun
                 return false;
             }
             Room room = OpenRemoteRoom;
-            if (room == null)
+            if (room == null || (expectedCustomRoomProperties != null && expectedCustomRoomProperties.Any(p => !Equals(room.CustomProperties[p.Key], p.Value))))
             {
                 Raise(t => t.OnJoinRandomFailed(32760, "No match found"));
                 return true;
@@ -102,7 +102,7 @@ namespace Photon.Pun
             {
                 return false;
             }
-            Join(new Room());
+            Join(new Room { CustomProperties = roomOptions?.CustomRoomProperties ?? new Hashtable() });
             Raise(t => t.OnJoinedRoom());
             return true;
         }

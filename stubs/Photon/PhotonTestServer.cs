@@ -34,10 +34,10 @@ namespace Photon.Pun
             }
         }
 
-        // A room with a remote master (actor 1) that the next JoinRandomRoom finds.
-        public static void OpenRemoteRoom()
+        // A room with a remote master (actor 1), made with these properties, that the next matching JoinRandomRoom finds.
+        public static void OpenRemoteRoom(Hashtable customProperties)
         {
-            Room room = new Room();
+            Room room = new Room { CustomProperties = customProperties };
             room.Add(new Player("Remote", false));
             PhotonNetwork.OpenRemoteRoom = room;
         }

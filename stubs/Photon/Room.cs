@@ -1,5 +1,6 @@
 // Stand-in for Photon Realtime's Room: the room this process is in, with its players.
 using System.Collections.Generic;
+using ExitGames.Client.Photon;
 
 namespace Photon.Realtime
 {
@@ -7,6 +8,8 @@ namespace Photon.Realtime
     {
         public bool IsOpen { get; set; } = true;
         public bool IsVisible { get; set; } = true;
+        // The properties it was made with (RoomOptions.CustomRoomProperties), which a random join matches.
+        public Hashtable CustomProperties { get; internal set; } = new Hashtable();
         public Dictionary<int, Player> Players { get; } = new Dictionary<int, Player>();
         public int PlayerCount => Players.Count;
         internal int MasterClientId;

@@ -1,4 +1,4 @@
-// Stand-in for Photon Realtime's RoomOptions (settings of a room made by CreateRoom; the in-process server has one room kind).
+// Stand-in for Photon Realtime's RoomOptions: settings of a room made by CreateRoom; the room keeps its custom properties.
 using ExitGames.Client.Photon;
 
 namespace Photon.Realtime

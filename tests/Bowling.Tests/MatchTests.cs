@@ -42,10 +42,11 @@ public class MatchTests : Game
         Wait(1.2f);
     }
 
-    // From the room list: table 1, a new room, Rival joins, both sides ready.
+    // From the room list: table 1, a new room (an open room of table 2 does not match), Rival joins, both sides ready.
     void Match()
     {
         m_Gold0 = User.info.Gold;
+        PhotonTestServer.OpenRemoteRoom(new Hashtable { { "uid", 2 } });
         Front<UIMultiRooms>().OnItemSelected(0);
         Wait(1f);
         Assert.True(PhotonNetwork.IsMasterClient);
@@ -192,7 +193,7 @@ public class MatchTests : Game
         LaunchToLobby();
         Front<UILobby>().OnBattleClick();
         Wait(1f);
-        PhotonTestServer.OpenRemoteRoom();
+        PhotonTestServer.OpenRemoteRoom(new Hashtable { { "uid", 1 } });
         Front<UIMultiRooms>().OnItemSelected(0);
         Wait(1f);
         m_Rival = PhotonNetwork.MasterClient;
