@@ -125,7 +125,7 @@ public static class Program
         {
             pin.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
         }
-        ball.SendMessage("OnCollisionEnter", new Collision(standing[0].GetComponent<Collider>(), Vector3.forward));
+        ball.SendMessage("OnCollisionEnter", new Collision(standing[0].GetComponent<Collider>()));
     }
 
     /// <summary>

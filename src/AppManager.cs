@@ -76,8 +76,8 @@ public class AppManager : SingletonMonoBehaviour<AppManager>
     //-----------------------------------------------------------------------
     public override void Init()
     {
-        // A fresh User exists before the save file check, so the profile is never null even if
-        // loading later fails.
+        // A fresh User exists before the save file check, so the profile is never null while the
+        // save is read.
         m_User = new User();
 
         var runner = GetComponent<StateMachineRunner>();

@@ -182,8 +182,14 @@ public class MultiTurnManager : MonoBehaviour
     {
         m_Opponet = JsonConvert.DeserializeObject<UserInfo>(info);
         m_OpponetSlots = JsonConvert.DeserializeObject<List<ItemInventory.ItemSlot>>(slots);
-        OnRecvUserInfo?.Invoke(m_Opponet);
-        OnRecvOpponetItemSlots?.Invoke(m_OpponetSlots);
+        if (OnRecvUserInfo != null)
+        {
+            OnRecvUserInfo(m_Opponet);
+        }
+        if (OnRecvOpponetItemSlots != null)
+        {
+            OnRecvOpponetItemSlots(m_OpponetSlots);
+        }
     }
 
     //-----------------------------------------------------------------------
@@ -191,7 +197,10 @@ public class MultiTurnManager : MonoBehaviour
     void RecvSlotInfo(string slots)
     {
         m_OpponetSlots = JsonConvert.DeserializeObject<List<ItemInventory.ItemSlot>>(slots);
-        OnRecvOpponetItemSlots?.Invoke(m_OpponetSlots);
+        if (OnRecvOpponetItemSlots != null)
+        {
+            OnRecvOpponetItemSlots(m_OpponetSlots);
+        }
     }
 
     /// <summary>
@@ -213,14 +222,20 @@ public class MultiTurnManager : MonoBehaviour
     void RecvRollStart(PhotonMessageInfo info)
     {
         m_RollStartTime = info.SentServerTime;
-        OnRecvRollStart?.Invoke(info.Sender.ActorNumber == PhotonNetwork.LocalPlayer.ActorNumber);
+        if (OnRecvRollStart != null)
+        {
+            OnRecvRollStart(info.Sender.ActorNumber == PhotonNetwork.LocalPlayer.ActorNumber);
+        }
     }
 
     //-----------------------------------------------------------------------
     [PunRPC]
     void RecvRollBall()
     {
-        OnRecvRollBall?.Invoke();
+        if (OnRecvRollBall != null)
+        {
+            OnRecvRollBall();
+        }
     }
 
     //-----------------------------------------------------------------------
@@ -228,7 +243,10 @@ public class MultiTurnManager : MonoBehaviour
     void RecvRollFinish(string score, int[] remainPins, PhotonMessageInfo info)
     {
         BowlingScore bowlingScore = JsonConvert.DeserializeObject<BowlingScore>(score);
-        OnRecvRollFinish?.Invoke(info.Sender.ActorNumber, bowlingScore, new List<int>(remainPins));
+        if (OnRecvRollFinish != null)
+        {
+            OnRecvRollFinish(info.Sender.ActorNumber, bowlingScore, new List<int>(remainPins));
+        }
     }
 
     /// <summary>
@@ -238,7 +256,10 @@ public class MultiTurnManager : MonoBehaviour
     void RecvTurnFinish(PhotonMessageInfo info)
     {
         m_FinishedPlayers.Add(info.Sender.ActorNumber);
-        OnRecvTurnFinish?.Invoke(m_FinishedPlayers.Count >= 2);
+        if (OnRecvTurnFinish != null)
+        {
+            OnRecvTurnFinish(m_FinishedPlayers.Count >= 2);
+        }
     }
 
     //-----------------------------------------------------------------------
@@ -246,7 +267,10 @@ public class MultiTurnManager : MonoBehaviour
     void RecvTurnStart(int turnPlayer)
     {
         m_TurnPlayer = turnPlayer;
-        OnRecvTurnStart?.Invoke(turnPlayer);
+        if (OnRecvTurnStart != null)
+        {
+            OnRecvTurnStart(turnPlayer);
+        }
     }
 
     //-----------------------------------------------------------------------
@@ -255,7 +279,10 @@ public class MultiTurnManager : MonoBehaviour
     {
         m_Frame = frame;
         m_FinishedPlayers.Clear();
-        OnRecvFrameStart?.Invoke(frame);
+        if (OnRecvFrameStart != null)
+        {
+            OnRecvFrameStart(frame);
+        }
     }
 
     //-----------------------------------------------------------------------
@@ -263,6 +290,9 @@ public class MultiTurnManager : MonoBehaviour
     void RecvGameEnd()
     {
         m_GameEnd = true;
-        OnRecvGameEnd?.Invoke();
+        if (OnRecvGameEnd != null)
+        {
+            OnRecvGameEnd();
+        }
     }
 }

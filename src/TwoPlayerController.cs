@@ -12,6 +12,8 @@ public class TwoPlayerController : BaseGameController
 {
     const int TOTAL_FRAME = 5;
     const float ROLL_LIMIT = 20f;
+    // The computer's name (strings.json).
+    const int BOT_NAME_TEXT_ID = 1110;
 
     MultiTable m_MultiTable = null;
     UIMultiPlay m_UIMultiPlay = null;
@@ -118,7 +120,7 @@ public class TwoPlayerController : BaseGameController
 
         yield return new WaitForSeconds(2f);
 
-        m_BotInfo = new UserInfo { UserName = "Computer", Level = user.info.Level, Country = user.info.Country };
+        m_BotInfo = new UserInfo { UserName = UtilLocal.Get(BOT_NAME_TEXT_ID), Level = user.info.Level, Country = user.info.Country };
         m_UIMultiPlay.top.SetOpponet(m_BotInfo);
         m_UIMultiPlay.SetOpponet(m_BotInfo);
 

@@ -210,12 +210,12 @@ public class UILobby : UIView
 
     public void OnRankingClick()
     {
-        SingletonMonoBehaviour<UIViewManager>.Instance.PushView(typeof(UIRanking));
+        UIViewManager.Instance.PushView(typeof(UIRanking));
     }
 
     public void OnRulletClick()
     {
-        SingletonMonoBehaviour<UIViewManager>.Instance.PushView(typeof(UILobbyRoulette));
+        UIViewManager.Instance.PushView(typeof(UILobbyRoulette));
     }
 
     public void OnEventDailyClick()

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Generic message box with a one-button, two-button or buy-gold layout. The callbacks are cleared
-/// after use, so each runs at most once.
+/// before one is called, so each runs at most once.
 /// </summary>
 public class UIMessageBox : UIView {
     System.Action OnOk;

@@ -25,8 +25,7 @@ public static class DOVirtual
     {
         switch (family)
         {
-            case 0: return 1 - (float)Math.Cos(t * Math.PI / 2);
-            case 1: case 2: case 3: case 4: return (float)Math.Pow(t, family + 1);
+            case 1: case 2: case 3: return (float)Math.Pow(t, family + 1);
             case 5:
                 float s = inOut ? 1.70158f * 1.525f : 1.70158f;
                 return t * t * ((s + 1) * t - s);

@@ -3,12 +3,11 @@ namespace DG.Tweening;
 
 public enum Ease
 {
-    Linear,
-    InSine, OutSine, InOutSine,
-    InQuad, OutQuad, InOutQuad,
-    InCubic, OutCubic, InOutCubic,
-    InQuart, OutQuart, InOutQuart,
-    InQuint, OutQuint, InOutQuint,
-    InBack, OutBack, InOutBack,
-    InBounce, OutBounce, InOutBounce
+    // The numbers keep DOTween's order, which DOVirtual's formulas count on (families of In, Out, InOut).
+    Linear = 0,
+    OutQuad = 5,
+    InCubic = 7,
+    InQuart = 10,
+    InOutBack = 18,
+    InOutBounce = 21
 }

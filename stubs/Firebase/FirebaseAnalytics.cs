@@ -11,8 +11,6 @@ public static class FirebaseAnalytics
 
     static FirebaseAnalytics() => Engine.Resetting += Logged.Clear;
 
-    public static void LogEvent(string name) => Logged.Add(name);
-
     public static void LogEvent(string name, params Parameter[] parameters) => Logged.Add(name);
 
     // Firebase logs a screen change as screen_view.

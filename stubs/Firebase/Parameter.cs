@@ -6,7 +6,5 @@ public class Parameter
     internal readonly string name;
     internal readonly object value;
 
-    public Parameter(string parameterName, string parameterValue) => (name, value) = (parameterName, parameterValue);
     public Parameter(string parameterName, long parameterValue) => (name, value) = (parameterName, parameterValue);
-    public Parameter(string parameterName, double parameterValue) => (name, value) = (parameterName, parameterValue);
 }

@@ -1,10 +1,9 @@
-// Stand-in for PUN's MonoBehaviourPun: a behaviour with its object's PhotonView.
+// Stand-in for PUN's MonoBehaviourPun: the base of PUN's behaviours.
 using UnityEngine;
 
 namespace Photon.Pun
 {
     public class MonoBehaviourPun : MonoBehaviour
     {
-        public PhotonView photonView => GetComponent<PhotonView>();
     }
 }

@@ -37,7 +37,7 @@ namespace Photon.Pun
         {
             s_Connected = false;
             s_Room = null;
-            s_LocalPlayer = new Player("", true);
+            s_LocalPlayer = new Player(true);
             s_LastViewID = 0;
             s_Handler = null;
             s_Queue.Clear();

@@ -12,9 +12,9 @@ namespace Photon.Pun
         static PhotonTestServer() => Engine.Resetting += Sent.Clear;
 
         // Joins the current room (OnPlayerEnteredRoom next tick).
-        public static Player AddRemotePlayer(string nickName = "Remote")
+        public static Player AddRemotePlayer()
         {
-            Player player = new Player(nickName, false);
+            Player player = new Player(false);
             PhotonNetwork.CurrentRoom.Add(player);
             PhotonNetwork.Raise(t => t.OnPlayerEnteredRoom(player));
             return player;
@@ -38,7 +38,7 @@ namespace Photon.Pun
         public static void OpenRemoteRoom(Hashtable customProperties)
         {
             Room room = new Room { CustomProperties = customProperties };
-            room.Add(new Player("Remote", false));
+            room.Add(new Player(false));
             PhotonNetwork.OpenRemoteRoom = room;
         }
 

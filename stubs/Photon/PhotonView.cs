@@ -67,7 +67,7 @@ namespace Photon.Pun
                     {
                         object[] full = new object[ps.Length];
                         args.CopyTo(full, 0);
-                        full[args.Length] = new PhotonMessageInfo(sender, sentTime, this);
+                        full[args.Length] = new PhotonMessageInfo(sender, sentTime);
                         method.Invoke(behaviour, full);
                     }
                     else if (ps.Length == args.Length)

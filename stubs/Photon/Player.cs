@@ -7,16 +7,14 @@ namespace Photon.Realtime
     public class Player
     {
         public int ActorNumber { get; internal set; } = -1;
-        public string NickName { get; }
         public bool IsLocal { get; }
         public bool IsMasterClient => RoomReference != null && RoomReference.MasterClientId == ActorNumber;
         public Hashtable CustomProperties { get; } = new Hashtable();
 
         internal Room RoomReference;
 
-        internal Player(string nickName, bool isLocal)
+        internal Player(bool isLocal)
         {
-            NickName = nickName;
             IsLocal = isLocal;
         }
 

@@ -21,6 +21,7 @@ namespace UnityEngine
 
         public static void Quit() => Engine.QuitRequested = true;
 
-        public static void OpenURL(string url) => Engine.OpenedUrls.Add(url);
+        // No browser here: the address is written out.
+        public static void OpenURL(string url) => System.Console.WriteLine("OpenURL " + url);
     }
 }

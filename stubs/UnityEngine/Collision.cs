@@ -3,14 +3,12 @@ namespace UnityEngine
 {
     public class Collision
     {
-        public Collision(Collider collider, Vector3 relativeVelocity)
+        public Collision(Collider collider)
         {
             this.collider = collider;
-            this.relativeVelocity = relativeVelocity;
         }
 
         public Collider collider { get; }
-        public Vector3 relativeVelocity { get; }
         public GameObject gameObject => collider.gameObject;
     }
 }

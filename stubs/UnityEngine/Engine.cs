@@ -18,7 +18,6 @@ namespace UnityEngine
 
         public static event Action Resetting;
         public static bool QuitRequested { get; internal set; }
-        public static List<string> OpenedUrls { get; } = new List<string>();
         public static string SocialUserName { get; set; }
         public static List<string> SocialLog { get; } = new List<string>();
         public static Vector3 GyroRotationRate { get; set; }
@@ -79,7 +78,6 @@ namespace UnityEngine
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Social.Reset();
             QuitRequested = false;
-            OpenedUrls.Clear();
             SocialLog.Clear();
             SocialUserName = null;
             GyroRotationRate = Vector3.zero;

@@ -97,7 +97,5 @@ namespace UnityEngine
         }
 
         public static GameObject FindWithTag(string tag) => Engine.s_Objects.Find(g => g.m_Tag == tag && g.activeInHierarchy);
-
-        public static GameObject Find(string name) => Engine.s_Objects.Find(g => g.m_Name == name && g.activeInHierarchy);
     }
 }

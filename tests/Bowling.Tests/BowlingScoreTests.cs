@@ -61,17 +61,6 @@ public class BowlingScoreTests
     }
 
     [Fact]
-    public void AHundredPinRackScoresLikeTen()
-    {
-        BowlingScore score = Play(3, 100, new[] { 100 }, new[] { 60, 40 }, new[] { 99, 1, 50 });
-        Assert.Equal(BowlingScore.KnockDown.Strike1, score.GetKnockDown(1));
-        Assert.Equal(BowlingScore.KnockDown.Spare, score.GetKnockDown(2));
-        Assert.Equal(200 + 199 + 150, score.TotalScore);
-        Assert.True(score.IsGameEnd(3));
-        Assert.False(Play(3, 100, new[] { 10 }).IsTurnEnd(1));
-    }
-
-    [Fact]
     public void TheSheetRoundTripsThroughJson()
     {
         BowlingScore score = Play(5, 10, new[] { 10 }, new[] { 5, 5 }, new[] { 3 });

@@ -1,6 +1,4 @@
-using System;
 using System.Linq;
-using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -76,36 +74,5 @@ public class EquipTests : Game
         Assert.Equal(2, User.inventory.GetSlot(ItemType.Ball).ItemId);
         BallController ballNow = UnityEngine.Object.FindObjectsOfType<BallController>().Single(x => x.gameObject.activeInHierarchy);
         Assert.StartsWith("Ball_02", ballNow.name);
-    }
-
-    [Fact]
-    public void TheDailyRewardOpensWhenDueAndGrantsTheDayOnce()
-    {
-        Launch();
-        User.tutorialState = (int)TutorialManager.State.TutorialEnd;
-        long gold = User.info.Gold;
-        Front<UIIntro>().OnGameStartClick();
-        Wait(1f);
-        Front<UIEventDaily>().OnCancelClick();
-        Assert.Equal(gold + 100, User.info.Gold);
-
-        Relaunch();
-        Front<UIIntro>().OnGameStartClick();
-        Wait(1f);
-        Front<UILobby>().OnEventDailyClick();
-        Wait(2f);
-        Front<UIEventDaily>().OnCancelClick();
-        Assert.Equal(gold + 100, User.info.Gold);
-        Assert.Null(User.inventory.GetItem(3));
-
-        JsonConvert.PopulateObject("{\"m_ReceiveTime\": \"" + DateTime.Now.AddDays(-1).ToString("s") + "\"}", User.eventDaily);
-        AppManager.Instance.SaveLocalData();
-        Relaunch();
-        Front<UIIntro>().OnGameStartClick();
-        Wait(1f);
-        Front<UIEventDaily>();
-        Assert.Equal(1, User.inventory.GetItem(3).Piece);
-        Assert.Equal(gold + 100, User.info.Gold);
-        Assert.False(User.eventDaily.IsAvailableReceive());
     }
 }

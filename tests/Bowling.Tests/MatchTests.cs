@@ -50,7 +50,7 @@ public class MatchTests : Game
         Front<UIMultiRooms>().OnItemSelected(0);
         Wait(1f);
         Assert.True(PhotonNetwork.IsMasterClient);
-        m_Rival = PhotonTestServer.AddRemotePlayer("Rival");
+        m_Rival = PhotonTestServer.AddRemotePlayer();
         m_RivalScore = new BowlingScore();
         m_RivalScore.Init(5, 10);
         Wait(0.1f);

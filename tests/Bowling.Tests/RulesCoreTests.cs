@@ -40,7 +40,11 @@ public class RulesCoreTests : Game
         LaunchToLobby();
         Assert.Equal(600, User.info.Gold);
         ToLobbyAgain();
-        Front<UILobby>();
+        Front<UILobby>().OnEventDailyClick();
+        Wait(2f);
+        Front<UIEventDaily>().OnCancelClick();
+        Assert.Equal(600, User.info.Gold);
+        Assert.Null(User.inventory.GetItem(3));
 
         SetField(User.eventDaily, "m_ReceiveTime", DateTime.Now.AddDays(-1));
         AppManager.Instance.SaveLocalData();

@@ -166,26 +166,6 @@ public class ServicesTests : Game
     }
 
     [Fact]
-    public void LevelUpRewardDefaultButtonPaysTheLevelGoldAndResultNoticesFollow()
-    {
-        LaunchToLobby();
-        User.info.Exp = 99;
-        PlayStage1();
-        Wait(7.5f);
-        Assert.Equal(2, User.info.Level);
-        long gold = User.info.Gold;
-        Front<UILevelUpReward>().OnDefaultClick();
-        Assert.Equal(gold + 100, User.info.Gold);
-        Wait(2f);
-        UIMessageBoxNotice01 notice = Front<UIMessageBoxNotice01>();
-        Assert.Equal(UtilLocal.Get(1060), notice.title.text);
-        Assert.Contains(UtilLocal.Get(284), Screen());
-        notice.OnOKClick();
-        Wait(1f);
-        Front<UIShop>();
-    }
-
-    [Fact]
     public void LevelUpRewardAdButtonPaysTimesTheMultiplierOnlyForAWatchedAd()
     {
         LaunchToLobby();
@@ -207,14 +187,26 @@ public class ServicesTests : Game
         Assert.IsNotType<UILevelUpReward>(FrontView);
     }
 
+    // Plays stage 1 from the lobby; gives the title of the notice that follows the result.
+    string NoticeAfterStage1()
+    {
+        PlayStage1();
+        Wait(7f);
+        return Front<UIMessageBoxNotice01>().title.text;
+    }
+
     [Fact]
     public void ResultNoticesShowOnceAndACancelStopsThemUntilRestart()
     {
         LaunchToLobby();
-        SetLock(User.shop.GetBox(1), DateTime.Now);
-        PlayStage1();
-        Wait(7f);
-        Assert.Equal(UtilLocal.Get(1000), Front<UIMessageBoxNotice01>().title.text);
+        Assert.Equal(UtilLocal.Get(1060), NoticeAfterStage1());
+        Assert.Contains(UtilLocal.Get(284), Screen());
+        Front<UIMessageBoxNotice01>().OnOKClick();
+        Wait(1f);
+        Front<UIShop>().OnBoxClick(1);
+        Front<UIBoxOpen>().OnCloseClick();
+        UIViewManager.Instance.Bottom.SetCategory(UIBottom.Category.Lobby);
+        Assert.Equal(UtilLocal.Get(1000), NoticeAfterStage1());
         Front<UIMessageBoxNotice01>().OnCancelClick();
         User.info.Level = 3;
         Front<UISingleStageResult>().OnRetryClick();
@@ -224,9 +216,7 @@ public class ServicesTests : Game
 
         Relaunch();
         ToLobby();
-        PlayStage1();
-        Wait(7f);
-        Assert.Equal(UtilLocal.Get(1001), Front<UIMessageBoxNotice01>().title.text);
+        Assert.Equal(UtilLocal.Get(1001), NoticeAfterStage1());
         Assert.Contains(UtilLocal.Get(308), Screen());
         Front<UIMessageBoxNotice01>().OnOKClick();
         Wait(1f);

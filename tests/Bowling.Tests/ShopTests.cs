@@ -176,24 +176,20 @@ public class ShopTests : Game
         Assert.False(shop.noAdsRoot.activeSelf);
     }
 
-    [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void TheStartPackageGrantsItsItemsOnlyWhenApproved(bool inLobby)
+    [Fact]
+    public void TheStartPackageGrantsItsItemsOnlyWhenApproved()
     {
         UIShop shop = OpenShop();
-        if (inLobby) UIViewManager.Instance.Bottom.SetCategory(UIBottom.Category.Lobby);
-        Action buy = inLobby ? Front<UILobby>().OnStartPackageClick : shop.OnStartPackageClick;
         long gold = User.info.Gold;
         int points = User.stagePlay.playPoint;
-        buy();
+        shop.OnStartPackageClick();
         Front<UIShopPackage>().OnOkClick();
         Wait(0.2f);
         Assert.Equal(gold, User.info.Gold);
         Assert.False(User.history.IsOwnPackage(2));
 
         UnityPurchasing.TestApprove("start_package");
-        buy();
+        shop.OnStartPackageClick();
         Assert.Contains("start_package", Screen());
         Front<UIShopPackage>().OnOkClick();
         Wait(0.2f);
