@@ -57,7 +57,6 @@ public class CameraController : MonoBehaviour
         m_PreviewElapsed = 0f;
     }
 
-    //-----------------------------------------------------------------------
     /// <summary>
     /// Follows the ball once it is shot.
     /// </summary>

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Collision: what OnCollisionEnter receives (tests build it for the collider hit).
+// Stand-in for UnityEngine.Collision: what OnCollisionEnter receives (the start's "hit" builds it for the pin touched).
 namespace UnityEngine
 {
     public class Collision
