@@ -595,7 +595,7 @@ public class MultiPin10Controller : BaseGameController
             BowlingScore emptyBowlingScore = new BowlingScore();
             multiResult.SetResultForceWin(m_MeScore, emptyBowlingScore, opponet, m_MultiTable);
 
-            UtilAnalytics.MultiWin(m_MultiTable.id, emptyBowlingScore.TotalScore, emptyBowlingScore.TotalScore);
+            UtilAnalytics.MultiWin(m_MultiTable.id, m_MeScore.TotalScore, emptyBowlingScore.TotalScore);
 
         }
 
@@ -905,8 +905,8 @@ public class MultiPin10Controller : BaseGameController
     public override void OnPlayerLeftRoom(Player otherPlayer)
     {
         // A player leaving mid-game ends the match here, which gives the remaining player a forced
-        // win.
-        if (m_Fsm.State != State.GameFinish)
+        // win; a match already ended, or forfeited by this player, stays as it is.
+        if (m_Fsm.State != State.GameFinish && m_Fsm.State != State.GameFinishByMe)
         {
             UserInfo opponet = m_MultiTurnManager.Opponet;
             SingletonMonoBehaviour<UIViewManager>.Instance.Common.ShowTextNotice(opponet.UserName + UtilLocal.Get(126));

@@ -42,7 +42,7 @@ public class SingleStageController : BaseGameController
         {
             if (m_Pins[i] != null)
             {
-                Destroy(m_Pins[i]);
+                Destroy(m_Pins[i].gameObject);
                 m_Pins[i] = null;
             }
         }

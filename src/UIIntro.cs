@@ -43,6 +43,7 @@ public class UIIntro : UIView
     public void OnFacebookLogin()
     {
         SingletonMonoBehaviour<UIViewManager>.Instance.ShowLoading();
+        SingletonMonoBehaviour<FacebookManager>.Instance.OnLoginIn = OnLoginIn;
         SingletonMonoBehaviour<FacebookManager>.Instance.Login();
 	}
 
@@ -74,7 +75,8 @@ public class UIIntro : UIView
 
     private void OnLoginIn(bool success)
     {
-        // The callback is cleared before the result is handled, so it runs at most once per show.
+        // The callback is cleared before the result is handled, so it runs at most once per login;
+        // the login button sets it again.
         SingletonMonoBehaviour<FacebookManager>.Instance.OnLoginIn = null;
         if (success)
         {

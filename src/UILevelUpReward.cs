@@ -125,7 +125,7 @@ public class UILevelUpReward : UIView
         else
         {
             LevelTable levelTable = TableManager.Instance.GetLevel(user.info.Level);
-            if(levelTable.RewardType1 == ItemType.Gold)
+            if(levelTable != null && levelTable.RewardType1 == ItemType.Gold)
             {
                 int adsRewardAdd = (int)TableManager.Instance.GetCommon(CommonId.LevelUpRewardAd);
                 user.info.Gold += levelTable.RewardCount1 * adsRewardAdd;
@@ -145,7 +145,7 @@ public class UILevelUpReward : UIView
         UIViewManager.Instance.RemoveView(this);
 
         LevelTable levelTable = TableManager.Instance.GetLevel(user.info.Level);
-        if(levelTable.RewardType1 == ItemType.Gold)
+        if(levelTable != null && levelTable.RewardType1 == ItemType.Gold)
         {
             int adsRewardAdd = (int)TableManager.Instance.GetCommon(CommonId.LevelUpRewardAd);
             user.info.Gold += levelTable.RewardCount1;

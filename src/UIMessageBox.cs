@@ -92,9 +92,9 @@ public class UIMessageBox : UIView {
                             // give reward
                             if(product.goldProductTable.receiveType1 == ItemType.Gold)
                             {
-                                // The int overload of Random excludes its maximum. With min 10 and
-                                // max 20 the reward is 10 to 19.
-                                int reward = UnityEngine.Random.RandomRange(product.goldProductTable.minCount1, product.goldProductTable.maxCount1);
+                                // The int overload of Random excludes its maximum, hence the + 1. With
+                                // min 10 and max 20 the reward is 10 to 20.
+                                int reward = UnityEngine.Random.RandomRange(product.goldProductTable.minCount1, product.goldProductTable.maxCount1 + 1);
                                 user.info.Gold += reward;
                                 AppManager.Instance.SaveLocalData();
                                 UIViewManager.Instance.Top.SetGold(user.info.Gold);
@@ -114,7 +114,7 @@ public class UIMessageBox : UIView {
             }
             else
             {
-                int reward = UnityEngine.Random.RandomRange(product.goldProductTable.minCount1, product.goldProductTable.maxCount1);
+                int reward = UnityEngine.Random.RandomRange(product.goldProductTable.minCount1, product.goldProductTable.maxCount1 + 1);
                 user.info.Gold += reward;
                 // Starts the next wait, so free gold cannot be taken twice in a row.
                 product.ResetLockTime();

@@ -36,8 +36,8 @@ public class UIMessageBoxStage01 : UIView
     }
 
     /// <summary>
-    /// Runs cancel if it is still set, then clears all four callbacks. The button handlers never
-    /// clear them, so this is the only reset.
+    /// Runs cancel if it is still set, then clears all four callbacks. Each button handler clears
+    /// cancel first, so a chosen option or a tapped cancel is not followed by cancel again.
     /// </summary>
     public override void RemoveView()
     {
@@ -53,6 +53,7 @@ public class UIMessageBoxStage01 : UIView
 
     public void OnOKClick()
     {
+        OnCancel = null;
         if (OnType1Gold != null)
         {
             OnType1Gold.Invoke();
@@ -62,15 +63,18 @@ public class UIMessageBoxStage01 : UIView
 
     public void OnCancelClick()
     {
-        if (OnCancel != null)
+        System.Action cancel = OnCancel;
+        OnCancel = null;
+        if (cancel != null)
         {
-            OnCancel.Invoke();
+            cancel.Invoke();
         }
         SingletonMonoBehaviour<UIViewManager>.Instance.RemoveView(this);
     }
 
     public void OnAdClick()
     {
+        OnCancel = null;
         if (OnType1Ads != null)
         {
             OnType1Ads.Invoke();
@@ -83,6 +87,7 @@ public class UIMessageBoxStage01 : UIView
     /// </summary>
     public void OnAdX5Click()
     {
+        OnCancel = null;
         if (OnType2Ads != null)
         {
             OnType2Ads.Invoke();

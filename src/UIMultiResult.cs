@@ -179,7 +179,8 @@ public class UIMultiResult : UIView
 		}
 
 		//평균 점수
-		userHistory.multi.averageScore = (userHistory.multi.averageScore + meScore.TotalScore) / 2;
+		int played = userHistory.multi.win + userHistory.multi.lose + userHistory.multi.draw;
+		userHistory.multi.averageScore = (userHistory.multi.averageScore * (played - 1) + meScore.TotalScore) / played;
 
 		// At most one level is gained per match. Any experience above NeedExp carries into the new
 		// level.

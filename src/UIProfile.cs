@@ -50,8 +50,8 @@ public class UIProfile : UIView
 
         SetUser(user);
 
-        // The login callback is registered only while logged out, and OnLoginIn clears it after
-        // the first result.
+        // The login callback is registered while logged out and again by each login attempt;
+        // OnLoginIn clears it after each result.
         if (user.pluginInfo.isFacebookLogin)
         {
             // 페이스북 로그인 한 상태가 나타남
@@ -184,6 +184,7 @@ public class UIProfile : UIView
 
     public void OnFacebookLogin()
     {
+        FacebookManager.Instance.OnLoginIn = OnLoginIn;
         FacebookManager.Instance.Login();
     }
 

@@ -237,7 +237,7 @@ public class UIShop : UIView
                         {
                             if (success)
                             {
-                                int gold = Random.Range(goldProduct.goldProductTable.minCount1, goldProduct.goldProductTable.maxCount1);
+                                int gold = Random.Range(goldProduct.goldProductTable.minCount1, goldProduct.goldProductTable.maxCount1 + 1);
                                 user.info.Gold += gold;
                                 SingletonMonoBehaviour<UIViewManager>.Instance.Top.SetGold(user.info.Gold, true);
                                 SingletonMonoBehaviour<AppManager>.Instance.SaveLocalData();
@@ -249,7 +249,7 @@ public class UIShop : UIView
                 }
                 else
                 {
-                    int gold = Random.Range(goldProduct.goldProductTable.minCount1, goldProduct.goldProductTable.maxCount1);
+                    int gold = Random.Range(goldProduct.goldProductTable.minCount1, goldProduct.goldProductTable.maxCount1 + 1);
                     user.info.Gold += gold;
                     goldItems[0].goldProduct.ResetLockTime();
                     SingletonMonoBehaviour<UIViewManager>.Instance.Top.SetGold(user.info.Gold, true);

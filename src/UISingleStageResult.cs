@@ -380,7 +380,7 @@ public class UISingleStageResult : UIView
         {
             successButtonRoot.SetActive(true);
 
-            if (this.m_StageTable.id == 1)
+            if (this.m_StageTable.id == SingletonMonoBehaviour<TableManager>.Instance.GetMaxStage())
             {
                 this.nextButton.SetActive(false);
             }

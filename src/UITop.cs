@@ -53,12 +53,14 @@ public class UITop : MonoBehaviour
         }
         else
         {
+            m_Level.transform.DORestart(true);
             m_Level.transform.DOKill();
             // The level text jumps five times while DOText types in the new number over three
             // seconds.
             m_Level.transform.DOPunchPosition(Vector3.up * 10f, 0.15f, 10, 1f).SetLoops(5);
             m_Level.DOText(level.ToString(), 3f);
 
+            simpleLevel.transform.DORestart(true);
             simpleLevel.transform.DOKill();
             simpleLevel.transform.DOPunchPosition(Vector3.up * 10f, 0.15f, 10, 1f).SetLoops(5);
             simpleLevel.DOText(level.ToString(), 3f);

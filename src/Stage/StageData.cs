@@ -34,7 +34,7 @@ namespace Stage{
 
     	public bool CheckGoal(int totalScore)
         {
-            if (m_GoalTotalScore >= totalScore)
+            if (totalScore >= m_GoalTotalScore)
             {
                 return true;
             }

@@ -134,7 +134,7 @@ public class MatchTests : Game
         Assert.Equal(m_Gold0, User.info.Gold);
         Assert.Equal(20, User.info.Exp);
         History.Multi multi = User.history.multi;
-        Assert.Equal("0 1 1 0", $"{multi.win} {multi.lose} {multi.draw} {multi.winStreak}");
+        Assert.Equal("0 1 1 0 45", $"{multi.win} {multi.lose} {multi.draw} {multi.winStreak} {multi.averageScore}");
     }
 
     [Fact]
@@ -159,8 +159,11 @@ public class MatchTests : Game
         Wait(0.5f);
         Front<UIMultiResult>();
         Assert.False(PhotonNetwork.IsConnected);
+        // The rival's leaving, had it come before the disconnect, leaves the forfeit as it is.
+        Object.FindObjectOfType<MultiPin10Controller>().OnPlayerLeftRoom(m_Rival);
+        Wait(2f);
         Assert.Equal(m_Gold0 - 100, User.info.Gold);
-        Assert.Equal(1, User.history.multi.lose);
+        Assert.Equal((1, 1), (User.history.multi.lose, User.history.multi.win));
     }
 
     [Fact]

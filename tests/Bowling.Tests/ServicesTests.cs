@@ -155,6 +155,9 @@ public class ServicesTests : Game
         Assert.False(profile.EquipSlots[1].ItemName.gameObject.activeSelf);
         Assert.Contains("10 played, 7 won (70.0%)", Screen());
 
+        profile.OnFacebookLogin();
+        Wait(0.2f);
+        Assert.False(User.pluginInfo.isFacebookLogin);
         FB.TestUser = new FB.TestAccount { Name = "Ann Lee", PictureUrl = "http://pic/ann.png" };
         profile.OnFacebookLogin();
         Wait(0.2f);

@@ -34,6 +34,7 @@ public class StageTests : Game
         Front<UILevelUpReward>().OnDefaultClick();
         Result(2f);
         Assert.Contains("Stage clear!", Screen());
+        Assert.True(Front<UISingleStageResult>().nextButton.activeSelf);
         Assert.Equal((2, 50L, 2, gold + 100 + 100), (User.info.Level, User.info.Exp, User.stagePlay.playStage, User.info.Gold));
 
         Front<UISingleStageResult>().OnRetryClick();
@@ -79,6 +80,7 @@ public class StageTests : Game
         Front<UILevelUpReward>().OnDefaultClick();
         Result(2f);
         Assert.Contains("80", Screen());
+        Assert.False(Front<UISingleStageResult>().nextButton.activeSelf);
         Assert.Equal((gold + 200 + 100, 4), (User.info.Gold, User.stagePlay.playStage));
     }
 

@@ -45,9 +45,11 @@ public class StartTests : Game
         Wait(0.2f);
         Assert.False(UIViewManager.Instance.transform.Find("m_Loading").gameObject.activeSelf);
         Assert.False(User.pluginInfo.isFacebookLogin);
+        FB.TestUser = new FB.TestAccount { Name = "Ann Lee" };
+        Front<UIIntro>().OnFacebookLogin();
+        Wait(0.2f);
+        Assert.True(User.pluginInfo.isFacebookLogin);
 
-        User.pluginInfo.isFacebookLogin = true;
-        AppManager.Instance.SaveLocalData();
         Engine.Reset();
         FB.TestUser = new FB.TestAccount { Name = "Ann Lee" };
         Launch();
