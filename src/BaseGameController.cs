@@ -184,18 +184,18 @@ public class BaseGameController : MonoBehaviourPunCallbacks
 				float lerpalpha = Mathf.Abs(dY) * 1000f * Time.deltaTime;
 				m_BallLerp = Mathf.Clamp(m_BallLerp + lerpalpha, 0f, 1f);
 				
-				float ballPosZ = DOVirtual.EasedValue(0f, 0.15f, m_BallLerp, Ease.InQuart);
-				float ballPosY = DOVirtual.EasedValue(0f, -0.15f, m_BallLerp, Ease.Linear);
-	            m_BallController.transform.position = new Vector3(m_BallController.transform.position.x, ballPosZ + m_BallHeight, ballPosY);
+				float ballPosY = DOVirtual.EasedValue(0f, 0.15f, m_BallLerp, Ease.InQuart);
+				float ballPosZ = DOVirtual.EasedValue(0f, -0.15f, m_BallLerp, Ease.Linear);
+	            m_BallController.transform.position = new Vector3(m_BallController.transform.position.x, ballPosY + m_BallHeight, ballPosZ);
 			}
 			else if ( m_BallLerp > 0.3f )
 			{
 				float lerpalpha = Mathf.Abs(dY) * 2500f * Time.deltaTime;
 				m_BallLerp = Mathf.Clamp(m_BallLerp - lerpalpha, 0f, 1f);
 				
-				float ballPosZ = DOVirtual.EasedValue(0f, 0.15f, m_BallLerp, Ease.InCubic);
-				float ballPosY = DOVirtual.EasedValue(0f, -0.15f, m_BallLerp, Ease.Linear);
-	            m_BallController.transform.position = new Vector3(m_BallController.transform.position.x, ballPosZ + m_BallHeight, ballPosY);
+				float ballPosY = DOVirtual.EasedValue(0f, 0.15f, m_BallLerp, Ease.InCubic);
+				float ballPosZ = DOVirtual.EasedValue(0f, -0.15f, m_BallLerp, Ease.Linear);
+	            m_BallController.transform.position = new Vector3(m_BallController.transform.position.x, ballPosY + m_BallHeight, ballPosZ);
 
 			}
 			else if ( dY <= -0.015f )	// Down Over

@@ -575,7 +575,7 @@ public class SingleStageController : BaseGameController
             // is closed.
             if (SingletonMonoBehaviour<UIViewManager>.Instance.GetFrontView().GetType() == typeof(UISingleStagePlay))
             {
-                System.Action Func = () =>
+                System.Action confirm = () =>
                 {
                     SingletonMonoBehaviour<UIViewManager>.Instance.RemoveAll();
 
@@ -600,7 +600,7 @@ public class SingleStageController : BaseGameController
 
                 };
                 
-                SingletonMonoBehaviour<UIViewManager>.Instance.ShowMessageBox(UtilLocal.Get(199), UtilLocal.Get(53), Func, cancel);   
+                SingletonMonoBehaviour<UIViewManager>.Instance.ShowMessageBox(UtilLocal.Get(199), UtilLocal.Get(53), confirm, cancel);   
             }
             else
             {

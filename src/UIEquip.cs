@@ -363,8 +363,8 @@ public class UIEquip : UIView
                 {
                     // Only a successful equip redraws the current tab to move the Equip badge,
                     // saves and plays the sound. On failure nothing changes.
-                    bool inequp = user.inventory.EquipItem(id);
-                    if (inequp == true)
+                    bool equipped = user.inventory.EquipItem(id);
+                    if (equipped == true)
                     {
                         UpdateView(m_CurCategory);
                         SingletonMonoBehaviour<AppManager>.Instance.SaveLocalData();

@@ -90,24 +90,24 @@ public class UIShopCheckBox : UIView
                 goldValue1.text = UtilString.GetComma(m_ItemBox.BoxTable.count);
                 goldValue2.text = UtilString.GetComma(m_ItemBox.BoxTable.adCount);
                 // detail
-                bool normal = false;
+                bool hasCollectItem = false;
                 if (m_ItemBox.BoxTable.normal > 0 && user.inventory.IsExistCollectItem(ItemQuality.Normal))
                 {
-                    normal = true;
+                    hasCollectItem = true;
                 }
                 if (m_ItemBox.BoxTable.rare > 0 && user.inventory.IsExistCollectItem(ItemQuality.Rare))
                 {
-                    normal = true;
+                    hasCollectItem = true;
                 }
                 if (m_ItemBox.BoxTable.epic > 0 && user.inventory.IsExistCollectItem(ItemQuality.Epic))
                 {
-                    normal = true;
+                    hasCollectItem = true;
                 }
                 if (m_ItemBox.BoxTable.legend > 0 && user.inventory.IsExistCollectItem(ItemQuality.Legend))
                 {
-                    normal = true;
+                    hasCollectItem = true;
                 }
-                if (!normal)
+                if (!hasCollectItem)
                 {
                     disableGoldBox.SetActive(true);
                     x5Root.SetActive(false);

@@ -91,16 +91,16 @@ public class UISingleStageResult : UIView
         {
             int playPointPrice = (int)SingletonMonoBehaviour<TableManager>.Instance.GetCommon(CommonId.StagePlayPointType1Price);
             // Buys the type 1 refill with gold. If gold is short, the shop can be opened instead.
-            System.Action callback1 = () =>
+            System.Action type1Gold = () =>
             {
                 if (user.info.Gold >= playPointPrice)
                 {
                     // 코인 차감.
-                    int addePlayPointFill1 = (int)SingletonMonoBehaviour<TableManager>.Instance.GetCommon(CommonId.StagePlayPointType1Count);
+                    int refillCount = (int)SingletonMonoBehaviour<TableManager>.Instance.GetCommon(CommonId.StagePlayPointType1Count);
                     user.info.Gold -= playPointPrice;
                     // The refill is added and saved first, then one point is taken for this start.
                     // For example, 0 points with a refill of 5 leaves 4.
-                    user.stagePlay.playPoint += addePlayPointFill1;
+                    user.stagePlay.playPoint += refillCount;
                     SingletonMonoBehaviour<AppManager>.Instance.SaveLocalData();
 
                     // 플레이 코인 1감소.
@@ -120,26 +120,26 @@ public class UISingleStageResult : UIView
                 }
                 else
                 {
-                    System.Action callback1_1 = () =>
+                    System.Action moveShop = () =>
                     {
                         SingletonMonoBehaviour<UIViewManager>.Instance.RemoveAll();
                         SingletonMonoBehaviour<UIViewManager>.Instance.Bottom.SetCategory(UIBottom.Category.Shop);
                         SingletonMonoBehaviour<AppManager>.Instance.GotoLobby();
                     };
 
-                    System.Action callback1_2 = () =>
+                    System.Action cancelShop = () =>
                     {
                     };
-                    SingletonMonoBehaviour<UIViewManager>.Instance.ShowGoldMessageBox(callback1_1, callback1_2);
+                    SingletonMonoBehaviour<UIViewManager>.Instance.ShowGoldMessageBox(moveShop, cancelShop);
                 }
             };
 
-            System.Action callback2 = () =>
+            System.Action cancel = () =>
             {
             };
 
             // Watching the ad gives the type 1 refill without costing gold.
-            System.Action callback3 = () =>
+            System.Action type1Ads = () =>
             {
                 if (SingletonMonoBehaviour<AdMobManager>.Instance.IsRewardVideoLoaded())
                 {
@@ -149,8 +149,8 @@ public class UISingleStageResult : UIView
                     {
                         if (success)
                         {
-                            int addePlayPointFill2 = (int)SingletonMonoBehaviour<TableManager>.Instance.GetCommon(CommonId.StagePlayPointType1Count);
-                            user.stagePlay.playPoint += addePlayPointFill2;
+                            int refillCount = (int)SingletonMonoBehaviour<TableManager>.Instance.GetCommon(CommonId.StagePlayPointType1Count);
+                            user.stagePlay.playPoint += refillCount;
                             SingletonMonoBehaviour<AppManager>.Instance.SaveLocalData();
 
                             // 플레이 코인 1감소.
@@ -182,7 +182,7 @@ public class UISingleStageResult : UIView
 
             // The type 2 refill needs both gold and a watched ad. Gold is checked before the ad
             // but only taken after the ad succeeds.
-            System.Action callback4 = () =>
+            System.Action type2Ads = () =>
             {
                 int type2Price = (int)SingletonMonoBehaviour<TableManager>.Instance.GetCommon(CommonId.StagePlayPointType2Price);
                 if (user.info.Gold >= type2Price)
@@ -194,9 +194,9 @@ public class UISingleStageResult : UIView
                             if (success)
                             {
                                 // 코인 차감.
-                                int addePlayPointFill3 = (int)SingletonMonoBehaviour<TableManager>.Instance.GetCommon(CommonId.StagePlayPointType2Count);
+                                int refillCount = (int)SingletonMonoBehaviour<TableManager>.Instance.GetCommon(CommonId.StagePlayPointType2Count);
                                 user.info.Gold -= type2Price;
-                                user.stagePlay.playPoint += addePlayPointFill3;
+                                user.stagePlay.playPoint += refillCount;
 
                                 // 플레이 코인 1감소.
                                 user.stagePlay.playPoint -= 1;
@@ -226,22 +226,22 @@ public class UISingleStageResult : UIView
                 }
                 else
                 {
-                    System.Action callback4_1 = () =>
+                    System.Action moveShop = () =>
                     {
                         SingletonMonoBehaviour<UIViewManager>.Instance.RemoveAll();
                         SingletonMonoBehaviour<UIViewManager>.Instance.Bottom.SetCategory(UIBottom.Category.Shop);
                         SingletonMonoBehaviour<AppManager>.Instance.GotoLobby();
                     };
 
-                    System.Action callback4_2 = () =>
+                    System.Action cancelShop = () =>
                     {
                     };
-                    SingletonMonoBehaviour<UIViewManager>.Instance.ShowGoldMessageBox(callback4_1, callback4_2);
+                    SingletonMonoBehaviour<UIViewManager>.Instance.ShowGoldMessageBox(moveShop, cancelShop);
                 }
             };
 
             UIMessageBoxStage01 ui = (UIMessageBoxStage01)SingletonMonoBehaviour<UIViewManager>.Instance.PushView(typeof(UIMessageBoxStage01), null);
-            ui.Create(UtilLocal.Get(242, UtilLocal.Get(273)), callback1, callback2, callback3, callback4);
+            ui.Create(UtilLocal.Get(242, UtilLocal.Get(273)), type1Gold, cancel, type1Ads, type2Ads);
         }
 
     }
@@ -294,16 +294,16 @@ public class UISingleStageResult : UIView
                 user.info.Gold += gold;
                 user.info.Exp += exp;
                 bool isLevelUp = false;
-                LevelTable lt1 = SingletonMonoBehaviour<TableManager>.Instance.GetLevel(user.info.Level);
-                LevelTable lt2 = SingletonMonoBehaviour<TableManager>.Instance.GetLevel(user.info.Level + 1);
+                LevelTable levelNow = SingletonMonoBehaviour<TableManager>.Instance.GetLevel(user.info.Level);
+                LevelTable levelNext = SingletonMonoBehaviour<TableManager>.Instance.GetLevel(user.info.Level + 1);
                 // When a next level exists, at most one level is gained per result. For example,
                 // 80 + 50 exp against a need of 100 becomes level +1 with 30 exp.
-                if (lt2 != null)
+                if (levelNext != null)
                 {
-                    lt1 = SingletonMonoBehaviour<TableManager>.Instance.GetLevel(user.info.Level);
-                    if (user.info.Exp >= lt1.NeedExp)
+                    levelNow = SingletonMonoBehaviour<TableManager>.Instance.GetLevel(user.info.Level);
+                    if (user.info.Exp >= levelNow.NeedExp)
                     {
-                        user.info.Exp -= lt1.NeedExp;
+                        user.info.Exp -= levelNow.NeedExp;
                         user.info.Level += 1;
                         isLevelUp = true;
                     }
@@ -311,10 +311,10 @@ public class UISingleStageResult : UIView
                 else
                 {
                     // At the top level, exp is held at that level's requirement.
-                    lt1 = SingletonMonoBehaviour<TableManager>.Instance.GetLevel(user.info.Level);
-                    if (user.info.Exp >= lt1.NeedExp)
+                    levelNow = SingletonMonoBehaviour<TableManager>.Instance.GetLevel(user.info.Level);
+                    if (user.info.Exp >= levelNow.NeedExp)
                     {
-                        user.info.Exp = lt1.NeedExp;
+                        user.info.Exp = levelNow.NeedExp;
                     }
                 }
 
