@@ -129,8 +129,7 @@ public class AppManager : SingletonMonoBehaviour<AppManager>
         // Facebook
         SingletonMonoBehaviour<FacebookManager>.Instance.OnUserInfo = OnFacebookUserInfo;
 
-        User user = this.m_User;
-        var pluginInfo = user.pluginInfo;
+        var pluginInfo = m_User.pluginInfo;
         // A player who logged in to Google Play before is logged in again silently; otherwise the
         // callback waits for a first login and records it.
         if ( pluginInfo.isGooglePlayLogin == true )
@@ -192,8 +191,7 @@ public class AppManager : SingletonMonoBehaviour<AppManager>
         
         if ( success == true )
         {
-            User user = this.m_User;
-            var pluginInfo = user.pluginInfo;
+            var pluginInfo = m_User.pluginInfo;
             pluginInfo.isGooglePlayLogin = true;
             // A Facebook name and picture take priority; Google Play details fill in only when
             // Facebook is not logged in.
@@ -388,8 +386,7 @@ public class AppManager : SingletonMonoBehaviour<AppManager>
     /// </summary>
     public string GetLocalFileName()
     {
-        string name = Application.persistentDataPath + "/zzzz_"+ GameDefine.dev.ToString() +".txt";
-        return name;
+        return Application.persistentDataPath + "/zzzz_"+ GameDefine.dev.ToString() +".txt";
     }
 
         //-----------------------------------------------------------------------
@@ -398,8 +395,7 @@ public class AppManager : SingletonMonoBehaviour<AppManager>
 		// Any read, decrypt or parse failure is swallowed and a fresh user is made, as on a
 		// first start.
 		try {
-            string content = string.Empty;
-		    content = UtilFile.ReadDecrypt(GetLocalFileName());
+		    string content = UtilFile.ReadDecrypt(GetLocalFileName());
 
             m_User = JsonConvert.DeserializeObject<User>(content);
             // CreateBySaveData runs after every deserialize, here and in SetCurData, to finish
@@ -429,8 +425,7 @@ public class AppManager : SingletonMonoBehaviour<AppManager>
     public string GetCurData()
     {
         string textData = JsonConvert.SerializeObject(m_User);
-        string encode = UtilCryption.Encrypt(textData);
-        return encode;
+        return UtilCryption.Encrypt(textData);
     }
 
     public void SetCurData(string data)

@@ -77,8 +77,7 @@ public class BaseGameController : MonoBehaviourPunCallbacks
 	{
 		float posX = mousePosition.x / Screen.width;
 		float posY = mousePosition.y / Screen.height;
-		Vector2 normalizedPosition = new Vector3(posX-0.5f, posY-0.5f, 0f);
-		return normalizedPosition;
+		return new Vector2(posX-0.5f, posY-0.5f);
 	}
 
 	//-----------------------------------------------------------------------

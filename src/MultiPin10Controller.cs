@@ -390,7 +390,6 @@ public class MultiPin10Controller : BaseGameController
 
 
         m_CameraController.Shot(m_BallController.transform);
-        Option option = SingletonMonoBehaviour<AppManager>.Instance.User.option;
 
         InitSpin();
 
@@ -564,7 +563,6 @@ public class MultiPin10Controller : BaseGameController
 
         SingletonMonoBehaviour<GameManager>.Instance.GameEnd();
 
-        User me = SingletonMonoBehaviour<AppManager>.Instance.User;
         UserInfo opponet = m_MultiTurnManager.Opponet;
 
         UIMultiResult multiResult = (UIMultiResult)SingletonMonoBehaviour<UIViewManager>.Instance.PushView(typeof(UIMultiResult));

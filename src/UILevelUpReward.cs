@@ -147,7 +147,6 @@ public class UILevelUpReward : UIView
         LevelTable levelTable = TableManager.Instance.GetLevel(user.info.Level);
         if(levelTable != null && levelTable.RewardType1 == ItemType.Gold)
         {
-            int adsRewardAdd = (int)TableManager.Instance.GetCommon(CommonId.LevelUpRewardAd);
             user.info.Gold += levelTable.RewardCount1;
             AppManager.Instance.SaveLocalData();
             UIViewManager.Instance.Top.SetGold(user.info.Gold);

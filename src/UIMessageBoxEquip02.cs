@@ -106,7 +106,7 @@ public class UIMessageBoxEquip02 : UIView
         SetQualtity(item.ItemTable.Quality);
         count.text = item.Piece.ToString() + "/" + item.ItemTable.Piece.ToString();
         // Owned pieces over required pieces, e.g. 3 of 10 gives 0.3.
-        gauage.fillAmount = (float)item.Piece / (float)item.ItemTable.Piece;
+        gauage.fillAmount = (float)item.Piece / item.ItemTable.Piece;
         option.gameObject.SetActive(true);
         // Only the first non-zero bonus is shown, in the order Power, Spin, GoldUp; with none of
         // them, the item description is shown instead.

@@ -88,7 +88,7 @@ public class UIMessageBoxEquip03 : UIView
         SetQualtity(item.ItemTable.Quality);
         count.text = item.Piece.ToString() + "/" + item.ItemTable.Piece.ToString();
         // Owned over required, e.g. 3 of 10 gives 0.3.
-        gauage.fillAmount = (float)item.Piece / (float)item.ItemTable.Piece;
+        gauage.fillAmount = (float)item.Piece / item.ItemTable.Piece;
         option.gameObject.SetActive(true);
         // The first non-zero of Power, Spin and GoldUp wins. Here label and value are joined
         // without a space.
@@ -110,6 +110,6 @@ public class UIMessageBoxEquip03 : UIView
             option.text = UtilLocal.Get(item.ItemTable.itemDesc);
         }
         count.text = item.Piece.ToString() + "/" + item.ItemTable.Piece.ToString();
-        gauage.fillAmount = (float)item.Piece / (float)item.ItemTable.Piece;
+        gauage.fillAmount = (float)item.Piece / item.ItemTable.Piece;
     }
 }

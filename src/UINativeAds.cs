@@ -155,7 +155,6 @@ public class UINativeAds : MonoBehaviour
 	/// </summary>
 	void FitTextAndCheckCollider(Text targetText)
 	{
-		RectTransform rectTransform = targetText.GetComponent<RectTransform>();
 		BoxCollider collider = targetText.GetComponent<BoxCollider>();
 		if (collider == null)
 		{

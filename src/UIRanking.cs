@@ -207,7 +207,6 @@ public class UIRanking : UIView
         // its board.
         if(changed)
         {
-            User user = AppManager.Instance.User;
             m_GameType = gameType;
             
             RankingDataManager.RankingBoard rankingBoard = RankingDataManager.Instance.GetRankingBoard(m_GameType);
@@ -217,10 +216,7 @@ public class UIRanking : UIView
 
     public void OnRewardClick()
     {
-        User user = AppManager.Instance.User;
-
         RankingDataManager.RankingBoard rankingBoard = RankingDataManager.Instance.GetRankingBoard(m_GameType);
-        int reward = rankingBoard.rewardRanking;
         // Zeroed and saved so the same reward is not offered again the next time this board is
         // shown.
         rankingBoard.rewardRanking = 0;

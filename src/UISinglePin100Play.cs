@@ -109,7 +109,7 @@ public class UISinglePin100Play : UIView
         // With zero required exp the division is skipped and the gauge keeps its last fill.
         // Otherwise, e.g. 30 of 120 fills a quarter.
         if (needExp == 0) return;
-        expGauage.fillAmount = (float)curExp / (float)needExp;
+        expGauage.fillAmount = (float)curExp / needExp;
     }
 
     public void SetUser(User user)

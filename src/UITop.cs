@@ -143,7 +143,7 @@ public class UITop : MonoBehaviour
         }
 
         // Not clamped: 150 of 100 gives 1.5, which Image.fillAmount limits to 1.
-        float v = (float)curExp / (float)needExp;
+        float v = (float)curExp / needExp;
 
         if (isAnimPlay == false)
         {
