@@ -229,9 +229,7 @@ public class MultiPin10Controller : BaseGameController
 
         if (m_CheckTimer)
         {
-            // 20 is the full roll time shown on the timer bar; it must match the limit
-            // MultiTurnManager uses for GetRemainingSecondsInRoll.
-            m_UIMultiPlay.SetOpponetTimer(m_MultiTurnManager.GetRemainingSecondsInRoll(), 20);
+            m_UIMultiPlay.SetOpponetTimer(m_MultiTurnManager.GetRemainingSecondsInRoll(), MultiTurnManager.ROLL_LIMIT);
         }
     }
 
@@ -350,7 +348,7 @@ public class MultiPin10Controller : BaseGameController
             }
             else
             {
-                m_UIMultiPlay.SetMeTimer(m_MultiTurnManager.GetRemainingSecondsInRoll(), 20);
+                m_UIMultiPlay.SetMeTimer(m_MultiTurnManager.GetRemainingSecondsInRoll(), MultiTurnManager.ROLL_LIMIT);
                 // When time runs out the ball is shot automatically to the left or right with
                 // equal odds, so the turn always ends.
                 if (m_MultiTurnManager.GetRemainingSecondsInRoll() <= 0)

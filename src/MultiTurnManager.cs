@@ -15,7 +15,7 @@ public class MultiTurnManager : MonoBehaviour
     /// <summary>
     /// Seconds for one roll, counted on PhotonNetwork.Time from the roll start.
     /// </summary>
-    const float ROLL_LIMIT = 20f;
+    public const float ROLL_LIMIT = 20f;
 
     public Action<UserInfo> OnRecvUserInfo;
     public Action<List<ItemInventory.ItemSlot>> OnRecvOpponetItemSlots;
